@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+/// <summary>
+/// All behaviour comes from MenuBase.
+/// </summary>
+public class CreditsMenu : MenuBase
+{
+	
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class RaceTrackTraining : RaceTrack
+{
+
+	public override void Start ()
+	{
+
+		base.Start ();
+		training = true;
+	}
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Party-mode variant that adds nothing to the base behaviour.
+/// </summary>
+public class VideoButtonParty : VideoButtonBase {
+}
