@@ -92,7 +92,7 @@ public class BikerObj : SpawnObjBase
 	void Update() 
 	{
 		if(GameController.staticGC.RaceRunning() == true){
-			if(currentState != (int)STATES.IDLE && !GameController.staticGC.GamePaused())
+			if(currentState != (int)STATES.OFF && !GameController.staticGC.GamePaused())
 			{
 				currentStateTimer += Time.deltaTime;
 

@@ -39,7 +39,7 @@ public class ButterflyObj : SpawnObjBase
 			currentStateTimer += Time.deltaTime;
 		}
 		
-		if( GameController.staticGC.RaceRunning() && currentState != STATE.OFF && ! GameController.staticGC.GamePaused())
+		if( GameController.staticGC.RaceRunning() && currentState != STATES.OFF && ! GameController.staticGC.GamePaused())
 		{
 			Vector3 offset = new Vector3( flySpeed * Time.deltaTime, 0f, 0f);
 			// Rotates the forward step by the current heading, so the butterfly moves along its

@@ -93,6 +93,8 @@ public class ButtonBase : MonoBehaviour
 		NEXT_TYPE,
 		WATCH_VIDEO_STRIPE,
 		FREE_GIFT,
+		POWERUP_MULTI = POWERUP_INVINCIBLE,
+		POWERUP_SMASH = POWERUP_INVINCIBLE,
 	}
 	public BUTTONS buttonIndex;
 

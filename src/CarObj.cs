@@ -53,7 +53,7 @@ public class CarObj : SpawnObjBase
 	// Update is called once per frame
 	void Update ()
 	{
-		if( GameController.staticGC.RaceRunning() && currentState != STATE.OFF && !GameController.staticGC.GamePaused())
+		if( GameController.staticGC.RaceRunning() && currentState != STATES.OFF && !GameController.staticGC.GamePaused())
 		{
 			currentStateTimer += Time.deltaTime;
 		

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
-using UnityEngine.SocialPlatforms.Impl;
 
 //  Paged help menu shown the first time.
 public class FirstTimeMenu : MenuBase {

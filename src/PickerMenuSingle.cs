@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Single-player variant of the picker: builds one name reel and one silk reel, then hands off to

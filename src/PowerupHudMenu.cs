@@ -1,4 +1,5 @@
 using UnityEngine;
+using BUTTONS = ButtonBase.BUTTONS;
 
 /// <summary>
 /// Power-up panel. It builds the buttons, swaps in the breed's special button, follows the 2D

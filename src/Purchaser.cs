@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UnityEngine.Events;
 
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Extension;           

@@ -12,6 +12,7 @@ public class RedeemMenu : MenuBase
 	public GameObject codeWorkedObjTVAds;
 	public GameObject codeFailedObj;
 
+	public string rewardsUrl = "https://rewards.example/Remote/RemoteV2.aspx";
 	string url = string.Empty;
 	public override void TurnOn ()
 	{
@@ -32,7 +33,7 @@ public class RedeemMenu : MenuBase
 			if (GameController.DebugLog)
 				Debug.Log (name + " redeem code entered: " + codeText);
 			keyboard = null;
-			url = "https://rewards.example/Remote/RemoteV2.aspx?password=" + WWW.EscapeURL (codeText);
+			url = rewardsUrl + "?password=" + WWW.EscapeURL (codeText);
 			StartCoroutine (MakeWebRequest ());
 		}
 	}

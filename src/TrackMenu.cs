@@ -80,7 +80,7 @@ public class TrackMenu : MenuBase {
 		}
 
 		switch (buttonIndex) {
-		case ButtonBase.BUTTONS.BACK:
+		case ButtonBase.BUTTONS.BACK_MENU:
 			TurnOff();
 			GameController.staticGC.PlayButtonSound();
 			GameController.staticGC.PrepareRace();

@@ -170,7 +170,7 @@ public class Turkey : SpawnObjBase {
 	private void Update () {
 		// The timers freeze while the race is paused or stopped, so attack timing only counts live
 		// play.
-		if (currentState != STATES.INACTIVE && GameController.staticGC.RaceRunning() && !GameController.staticGC.GamePaused()) {
+		if (currentState != STATES.OFF && GameController.staticGC.RaceRunning() && !GameController.staticGC.GamePaused()) {
 			currentStateTimer += Time.deltaTime;
 
 			if (bumpTimer > 0.0f) {
@@ -179,7 +179,7 @@ public class Turkey : SpawnObjBase {
 
 			lastBumpTimer += Time.deltaTime;
 			if (GameController.staticGC.RaceRunning()) {
-				if (currentState != STATES.INACTIVE) {
+				if (currentState != STATES.OFF) {
 					// Renewed every frame so nothing else spawns while the boss is alive.
 					GameController.staticGC.RaceTrackCurrent().BlockSpawning(1.0f);
 

@@ -1,0 +1,27 @@
+// The start's console: options, then one command a line on standard input (see Host.Run and README).
+using System;
+using System.Globalization;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		string save = null, rewards = null;
+		int? seed = null;
+		for (int i = 0; i + 1 < args.Length; i += 2)
+		{
+			switch (args[i])
+			{
+				case "--save": save = args[i + 1]; break;
+				case "--rewards": rewards = args[i + 1]; break;
+				case "--seed": seed = int.Parse(args[i + 1], CultureInfo.InvariantCulture); break;
+				default: Console.Error.WriteLine("usage: play [--save DIR] [--rewards URL] [--seed N]"); return 2;
+			}
+		}
+		Host host = new Host(save, rewards, seed);
+		string line;
+		while (!host.quit && (line = Console.ReadLine()) != null)
+			Console.Write(host.Run(line));
+		return 0;
+	}
+}

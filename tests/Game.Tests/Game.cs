@@ -1,0 +1,52 @@
+// Drives the game as play/ does: the same scene, the same typed commands, a fresh save folder per game.
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class Game
+{
+	public readonly Host host;
+	public readonly string saveDir;
+
+	public Game(string saveDir = null, string rewards = null)
+	{
+		this.saveDir = saveDir ?? Path.Combine(Path.GetTempPath(), "horse-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(this.saveDir);
+		host = new Host(this.saveDir, rewards ?? "http://127.0.0.1:9/", 1);
+	}
+
+	/// <summary>Runs the commands, one a line; fails on a host error or an exception the game threw.</summary>
+	public string Run(params string[] lines)
+	{
+		string all = "";
+		foreach (string line in lines)
+		{
+			string o = host.Run(line);
+			Assert.False(o.Contains("error: ") || o.Contains("exception: "), line + " -> " + o);
+			all += o;
+		}
+		return all;
+	}
+
+	public string Screen() => host.Screen();
+
+	public string SaveFile => Path.Combine(saveDir, "kdperySaveFile.kdd");
+
+	/// <summary>Main menu PLAY through the first-time pages to the single picker, then PLAY: a run starts.</summary>
+	public void StartSingleRace()
+	{
+		Run("press PLAY", "wait 0.5");
+		while (Screen().Contains("menu FirstTimeMenu"))
+			Run("press NEXT", "wait 0.3");
+		Run("wait 0.5", "press PLAY", "wait 0.5");
+	}
+
+	/// <summary>Taps the hooves in turn for the given seconds of play.</summary>
+	public void Gallop(float seconds)
+	{
+		for (float t = 0; t < seconds; t += 0.2f)
+			Run("key Z 0.05", "wait 0.05", "key X 0.05", "wait 0.05");
+	}
+}
