@@ -561,6 +561,11 @@ public class Host
 				s.Append(' ').Append(t != null ? "open " + t.GetType().Name : b.buttonIndex.ToString()).Append('[').Append(b.name).Append(']');
 			}
 			s.AppendLine();
+			// The menu's plain objects on show (blank art: their field names say what they picture).
+			string shown = string.Join(" ", Serialized(menu.GetType()).Where(f => f.FieldType == typeof(GameObject))
+				.Select(f => (GameObject)f.GetValue(menu)).Where(g => g != null && g.activeInHierarchy && g.GetComponent<TextMesh>() == null
+				&& g.GetComponent<ButtonBase>() == null && g.transform.childCount == 0).Select(g => g.name));
+			if (shown.Length > 0) s.Append("shows ").Append(menu.GetType().Name).Append(": ").AppendLine(shown);
 		}
 		foreach (GameObject g in Live())
 		{

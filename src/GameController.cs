@@ -252,14 +252,6 @@ public class GameController : MonoBehaviour
 	{
 		Time.timeScale = 1f;
 
-		raceTrackSingle.Init();
-		raceTrackTraining.Init();
-		for (int i = 0; i < partyTracks.Length; i++)
-		{
-			partyTracks[i].Init();
-		}
-		SetTrackParty(0);
-
 		for (int i = 0; i < touchAreas.Length; i++)
 		{
 			touchAreaStartPos[i] = touchAreas[i].transform.position;
@@ -270,6 +262,14 @@ public class GameController : MonoBehaviour
 		StrawBale.StrawInit();
 		TeapotObj.TeapotInit();
 		TobaccoPlant.TobaccoPlantsInit();
+
+		SetTrackParty(0);
+		raceTrackTraining.Init();
+		for (int i = 0; i < partyTracks.Length; i++)
+		{
+			partyTracks[i].Init();
+		}
+		raceTrackSingle.Init();
 	}
 
 	/// <summary>
@@ -324,17 +324,6 @@ public class GameController : MonoBehaviour
 		spinWheelObj.ResetAll();
 		if (DebugLog)
 			Debug.Log("GameController ClearAllProgress");
-	}
-
-	void OnApplicationPause(bool pauseStatus)
-	{
-		if (pauseStatus)
-			SaveGameProgress();
-	}
-
-	void OnApplicationQuit()
-	{
-		SaveGameProgress();
 	}
 
 	// Menus ----------------------------------------------------------------------------------------
