@@ -113,7 +113,7 @@ public class Host
 		{ "SingleNextPlayMenu.buttonGroup", "playButton customizeButton upgradesButton sponsorsButton videoButton spinWheelButton likeButton rateButton partyButton horsesButton" },
 		{ "SingleEndMenu.buttonGroup", "playButton customizeButton upgradesButton sponsorsButton spinWheelButton likeButton rateButton partyButton horsesButton" },
 		{ "SingleEndMenu.stripeGroup", "videoButton freeGiftButton nextAfterStripeButton" },
-		{ "WinnersMenu.buttonGroup", "playButton" }, { "PartyPayMenu.videoGroup", "videoButton" }, { "PartyPayMenu.optionsGroup", "playButton" } };
+		{ "WinnersMenu.buttonGroup", "playButton" }, { "PartyPayMenu.videoGroup", "videoButton" } };
 
 	// Other values the scene sets on an object it holds in a field.
 	// (the element's index is given for arrays): the right hoof pad; the track's start sections laid end to end;
@@ -192,6 +192,7 @@ public class Host
 				else f.SetValue(null, Copy(statics[f]));
 			}
 		}
+		SaveLoadObj.savedGame = new GameSave(); // the one static object: a new program starts with an empty save in memory
 	}
 	static object Copy(object v) => v is Array a ? a.Clone() : v;
 
