@@ -155,7 +155,7 @@ public class Host
 	static readonly HashSet<string> artChild = new HashSet<string> { "FxSpawnObj" }; // picks one of its children as its art
 	static readonly HashSet<string> triggers = new HashSet<string> { "PowerItemBase", "RoseCollect", "RoseMagnet", "FinishLineCreeper", "RaceCheckpoint" };
 	static readonly HashSet<string> wide = new HashSet<string> { "FinishLineCreeper", "RaceCheckpoint" }; // across the track
-	static readonly HashSet<string> textObjects = new HashSet<string> { "letterKeyLeft", "letterKeyRight" }; // besides ...Text fields
+	static readonly HashSet<string> textObjects = new HashSet<string> { "letterKeyLeft", "letterKeyRight", "horseButton" }; // besides ...Text fields (horseButton: a button with its label)
 
 	// ---- start ----
 
@@ -371,7 +371,7 @@ public class Host
 		if (c is ButtonBase b) b.buttonIndex = IndexFor(key, f.Name, b.buttonIndex);
 		Action<GameObject, int> set;
 		if (values.TryGetValue(key, out set) || values.TryGetValue(dkey, out set)) set(go, index);
-		if (t == typeof(TextMesh) || (t == typeof(GameObject) && (name.IndexOf("text", StringComparison.OrdinalIgnoreCase) >= 0 || textObjects.Contains(f.Name))))
+		if (t == typeof(TextMesh) || textObjects.Contains(f.Name) || (t == typeof(GameObject) && name.IndexOf("text", StringComparison.OrdinalIgnoreCase) >= 0))
 		{
 			if (go.GetComponent<TextMesh>() == null) go.AddComponent<TextMesh>();
 		}
