@@ -283,8 +283,9 @@ public class Host
 					if (pc is BoxCollider2D box && wide.Contains(b.Name)) box.size = new Vector2(1000f, 1f);
 				}
 			if (artChild.Contains(b.Name)) new GameObject("art", typeof(SpriteRenderer)).transform.SetParent(go.transform, false);
-			if (triggers.Contains(b.Name)) foreach (Collider2D col in go.GetComponents<Collider2D>()) col.isTrigger = true;
 		}
+		for (Type b = t; b != null && b != typeof(MonoBehaviour); b = b.BaseType)
+			if (triggers.Contains(b.Name)) foreach (Collider2D col in go.GetComponents<Collider2D>()) col.isTrigger = true;
 		return c;
 	}
 
@@ -449,7 +450,7 @@ public class Host
 				case "type": TouchScreenKeyboard.Enter(line.Trim().Substring(4).Trim()); Frame(); break;
 				case "wait": Seconds(Num(a[1])); break;
 				case "screen": log.Append(Screen()); break;
-				case "quit": quit = true; break;
+				case "quit": foreach (GameObject go in EngineHost.AllObjects.ToList()) EngineHost.SendMessageTo(go, "OnApplicationQuit"); quit = true; break;
 				default: log.AppendLine("unknown command: " + a[0] + " (click, drag, press, open, key, type, wait, screen, quit)"); break;
 			}
 		}

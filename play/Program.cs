@@ -22,6 +22,8 @@ public static class Program
 		string line;
 		while (!host.quit && (line = Console.ReadLine()) != null)
 			Console.Write(host.Run(line));
+		if (!host.quit)
+			Console.Write(host.Run("quit"));
 		return 0;
 	}
 }

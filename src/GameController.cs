@@ -303,6 +303,17 @@ public class GameController : MonoBehaviour
 		SaveLoadObj.Save();
 	}
 
+	void OnApplicationPause(bool pauseStatus)
+	{
+		if (pauseStatus)
+			SaveGameProgress();
+	}
+
+	void OnApplicationQuit()
+	{
+		SaveGameProgress();
+	}
+
 	public bool ProgressExists()
 	{
 		return SaveLoadObj.ProgressExists();
