@@ -116,11 +116,13 @@ public class Host
 		{ "WinnersMenu.buttonGroup", "playButton" }, { "PartyPayMenu.videoGroup", "videoButton" } };
 
 	// Other values the scene sets on an object it holds in a field.
-	// (the element's index is given for arrays): the right hoof pad; the track's start sections laid end to end;
+	// (the element's index is given for arrays): the right hoof pad; the red-rose banks; the track's start sections laid end to end;
 	// each obstacle pattern group holds a group of (empty) patterns; the party tracks' checkpoints 10 apart up
 	// the track and their start places side by side.
 	static readonly Dictionary<string, Action<GameObject, int>> values = new Dictionary<string, Action<GameObject, int>> {
 		{ "PlayerTouchArea.hoofRight", (g, i) => g.GetComponent<hoofTouch>().hoofTouchIndex = 1 },
+		{ "SpinWheelObj.bankShowObj", (g, i) => g.GetComponent<BankShowObj>().goldBank = false },
+		{ "RaceHUD.bankShowObj", (g, i) => g.GetComponent<BankShowObj>().goldBank = false },
 		{ "RaceTrackSingle.trackSections", (g, i) => g.transform.position = new Vector3(0f, 5.9f * i, 0f) },
 		{ "RaceTrackParty.raceGoals", (g, i) => g.transform.localPosition = new Vector3(0f, 10f * (i + 1), 0f) },
 		{ "RaceTrackParty.horseStart", (g, i) => g.transform.localPosition = new Vector3(1.5f * i - 2.25f, 0f, 0f) },
