@@ -2540,7 +2540,7 @@ public class HorsePlayer : MonoBehaviour {
             touchedIceTimer -= GetTimeScale();
 
             if (touchedIceTimer <= 0) {
-                ClearGlue();
+                ClearIce();
             }
         }
     }

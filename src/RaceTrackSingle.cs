@@ -448,7 +448,7 @@ public class RaceTrackSingle : RaceTrack
     void GetNewDistForItemWater(float newDist)
     {
         distLastItemWater = newDist;
-        float currentRatio = GameController.upgradeAmounts[3] / UpgradeMeter.upgradeMax;
+        float currentRatio = (float)GameController.upgradeAmounts[3] / UpgradeMeter.upgradeMax;
         float waterItemDistMaxCurrent = Mathf.Lerp(waterItemDistMin_upgrade, waterItemDistMax_upgrade, currentRatio);
         distForItemWater = newDist + Random.Range(waterItemDistMin_upgrade, waterItemDistMaxCurrent);
         // Distance only adds to the extra gap up to 1000; beyond that the ratio is held at 1.

@@ -15,7 +15,7 @@ public class SpinWheelMenu : MenuBase {
 		base.TurnOn();		
 		spinWheelObj.TurnOn();
 		
-		// Opening the wheel marks its end-menu message as already shown.
-		SingleEndMenu.spinWheelMessageDone = true;
+		// Opening the wheel marks the next-play menu's wheel message as already shown.
+		SingleNextPlayMenu.spinWheelMessageDone = true;
 	}
 }

@@ -82,6 +82,7 @@ public class RewardsTests
 		new Game(g.saveDir);
 		Assert.Equal(1, SaveLoadObj.savedGame.gameData.statSpinwheelUsed);
 		Assert.Equal(red, GC.GetRedRoseCountTotal());
+		Assert.True(SingleNextPlayMenu.spinWheelMessageDone); // opening the wheel retires the hub's wheel prompt, saved
 	}
 
 	static int FreePort()
