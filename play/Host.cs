@@ -96,12 +96,12 @@ public class Host
 	// Buttons in the scene that no field names: menu -> "group/name=BUTTON" or "group/name>Menu" (a link) or "name<" (a BackButton).
 	static readonly Dictionary<string, string[]> sceneButtons = new Dictionary<string, string[]> {
 		{ "MainMenu", new[] { "buttonsGroup/partyButton=PARTY", "buttonsGroup/statsButton>StatsMenu", "buttonsGroup/creditsButton>CreditsMenu",
-			"buttonsGroup/redeemButton>RedeemMenu", "buttonsGroup/roseShopButton>RoseShopMenu", "buttonsGroup/restoreButton=RESTORE_PURCHASES" } },
+			"buttonsGroup/redeemButton>RedeemMenu", "buttonsGroup/roseShopButton>RoseShopMenu" } },
 		{ "DisableGesturesMenu", new[] { "nextButton=NEXT" } },
 		{ "WinnersMenu", new[] { "buttonGroup/customizeButton=CUSTOMIZE" } },
 		{ "ResumeMenu", new[] { "giveUpButton=NEXT_MENU" } }, { "ResumeMenuAds", new[] { "giveUpButton=NEXT_MENU" } },
 		{ "RoseShopMenu", new[] { "buyButtonGroup/bunchButton=PURCHASE_ROSE_BUNCH", "buyButtonGroup/bouquetButton=PURCHASE_ROSE_BOUQUET",
-			"buyButtonGroup/vaseButton=PURCHASE_ROSE_VASE", "buyButtonGroup/garlandButton=PURCHASE_ROSE_GARLAND", "backButton<" } },
+			"buyButtonGroup/vaseButton=PURCHASE_ROSE_VASE", "buyButtonGroup/garlandButton=PURCHASE_ROSE_GARLAND", "restoreButton=RESTORE_PURCHASES", "backButton<" } },
 		{ "RedeemMenu", new[] { "redeemButton=REDEEM_CODE", "backButton<" } },
 		{ "TrackMenu", new[] { "backButton=BACK_MENU" } },
 		{ "StatsMenu", new[] { "backButton<" } }, { "CreditsMenu", new[] { "backButton<" } }, { "SponsorsMenu", new[] { "backButton<" } },

@@ -188,12 +188,12 @@ public class RewardsTests
 	public void RestorePurchases()
 	{
 		Game g = new Game();
-		g.Run("press RESTORE_PURCHASES", "wait 0.2", "open RoseShopMenu", "wait 0.6");
+		g.Run("open RoseShopMenu", "press RESTORE_PURCHASES", "wait 0.6");
 		Assert.False(RoseShopMenu.removeTVAds);
 		Assert.False(UnlockAllTracksMenu.purchasedUnlockAll);
 		g.Run("press BACK_MENU", "wait 0.3");
 		UnityEngine.Purchasing.StandInStore.MarkPaid("removetvads");
-		g.Run("press RESTORE_PURCHASES", "wait 0.2", "open RoseShopMenu", "wait 0.6");
+		g.Run("open RoseShopMenu", "wait 0.6");
 		Assert.True(RoseShopMenu.removeTVAds);
 		Assert.DoesNotContain("PURCHASE_REMOVE_ADS", g.Screen());
 		Assert.True(g.host.Find("RoseShopMenu.noAdsMessage").activeSelf);
