@@ -116,21 +116,30 @@ public class Host
 		{ "WinnersMenu.buttonGroup", "playButton" }, { "PartyPayMenu.videoGroup", "videoButton" } };
 
 	// Other values the scene sets on an object it holds in a field.
-	// (the element's index is given for arrays): the right hoof pad; the red-rose banks; the track's start sections laid end to end;
-	// each obstacle pattern group holds a group of (empty) patterns; the party tracks' checkpoints 10 apart up
+	// (the element's index is given for arrays): the right hoof pad; the red-rose banks; the track's start sections laid end to end, each with its make spots;
+	// each obstacle pattern group holds a group of one pattern that places one object at the spawn point; the party tracks' checkpoints 10 apart up
 	// the track and their start places side by side.
 	static readonly Dictionary<string, Action<GameObject, int>> values = new Dictionary<string, Action<GameObject, int>> {
 		{ "PlayerTouchArea.hoofRight", (g, i) => g.GetComponent<hoofTouch>().hoofTouchIndex = 1 },
 		{ "SpinWheelObj.bankShowObj", (g, i) => g.GetComponent<BankShowObj>().goldBank = false },
 		{ "RaceHUD.bankShowObj", (g, i) => g.GetComponent<BankShowObj>().goldBank = false },
 		{ "RaceTrackSingle.trackSections", (g, i) => g.transform.position = new Vector3(0f, 5.9f * i, 0f) },
+		{ "RaceTrackSection.makeSpotsHolder", (g, i) => {
+			for (int s = 0; s < RaceTrackSingle.makeSpotMax; s++)
+			{
+				Transform spot = new GameObject("spot" + s).transform;
+				spot.SetParent(g.transform, false);
+				spot.localPosition = new Vector3(s % 3 * 2f - 2f, s / 3 * 2.5f, 0f);
+			} } },
 		{ "RaceTrackParty.raceGoals", (g, i) => g.transform.localPosition = new Vector3(0f, 10f * (i + 1), 0f) },
 		{ "RaceTrackParty.horseStart", (g, i) => g.transform.localPosition = new Vector3(1.5f * i - 2.25f, 0f, 0f) },
 		{ "RaceTrackTraining.horseStart", (g, i) => g.transform.localPosition = new Vector3(1.5f * i - 2.25f, 0f, 0f) },
 		{ "BarrelPatternController.patternHighGroups", (g, i) => {
 			Transform p = new GameObject("patterns").transform;
 			p.SetParent(g.transform, false);
-			new GameObject("pattern", typeof(ObjPattern)).transform.SetParent(p, false); } } };
+			Transform pattern = new GameObject("pattern", typeof(ObjPattern)).transform;
+			pattern.SetParent(p, false);
+			new GameObject("spot").transform.SetParent(pattern, false); } } };
 
 	// One object that several fields share: class or Class.field -> the field that holds it.
 	static readonly Dictionary<string, string> shared = new Dictionary<string, string> { { "SpinWheelObj", "SpinWheelMenu.spinWheelObj" },
