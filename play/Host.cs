@@ -116,13 +116,14 @@ public class Host
 		{ "WinnersMenu.buttonGroup", "playButton" }, { "PartyPayMenu.videoGroup", "videoButton" } };
 
 	// Other values the scene sets on an object it holds in a field.
-	// (the element's index is given for arrays): the right hoof pad; the red-rose banks; the track's start sections laid end to end, each with its make spots;
+	// (the element's index is given for arrays): the right hoof pad; the red-rose banks; the pause screen's purchase signs start hidden; the track's start sections laid end to end, each with its make spots;
 	// each obstacle pattern group holds a group of one pattern that places one object at the spawn point; the party tracks' checkpoints 10 apart up
 	// the track and their start places side by side.
 	static readonly Dictionary<string, Action<GameObject, int>> values = new Dictionary<string, Action<GameObject, int>> {
 		{ "PlayerTouchArea.hoofRight", (g, i) => g.GetComponent<hoofTouch>().hoofTouchIndex = 1 },
 		{ "SpinWheelObj.bankShowObj", (g, i) => g.GetComponent<BankShowObj>().goldBank = false },
 		{ "RaceHUD.bankShowObj", (g, i) => g.GetComponent<BankShowObj>().goldBank = false },
+		{ "ResumeMenuAds.waitingButtonObj", (g, i) => g.SetActive(false) }, { "ResumeMenuAds.noNetworkObj", (g, i) => g.SetActive(false) },
 		{ "RaceTrackSingle.trackSections", (g, i) => g.transform.position = new Vector3(0f, 5.9f * i, 0f) },
 		{ "RaceTrackSection.makeSpotsHolder", (g, i) => {
 			for (int s = 0; s < RaceTrackSingle.makeSpotMax; s++)
@@ -253,6 +254,10 @@ public class Host
 		end.stripeVideo = end.videoButton;
 		end.stripedButtonsPossible = new ButtonBase[] { end.videoButton, end.freeGiftButton };
 		((RedeemMenu)Scene("RedeemMenu")).rewardsUrl = rewards;
+		// The panel's fifth slot ("TEST") is the first special button, which InitButtons hides for other breeds.
+		PowerupHudMenu hud = (PowerupHudMenu)Scene("PowerupHudMenu");
+		Object.Destroy(hud.pbuttonArray[4].gameObject);
+		hud.pbuttonArray[4] = hud.pbuttonSpecialArray[0];
 		EngineHost.EndLoad();
 	}
 
