@@ -43,6 +43,15 @@ public class Game
 		Run("wait 0.5", "press PLAY", "wait 0.5");
 	}
 
+	/// <summary>Gallops past the start, lets the creeper catch the horse, skips a death tip; the results stripes are revealed.</summary>
+	public void RunToResults()
+	{
+		Gallop(2);
+		for (int i = 0; i < 20 && !Screen().Contains("menu DeathTipsMenu") && !Screen().Contains("menu SingleEndMenu"); i++) Run("wait 2");
+		if (Screen().Contains("menu DeathTipsMenu")) Run("press BACK_MENU");
+		Run("wait 2");
+	}
+
 	/// <summary>Taps the hooves in turn for the given seconds of play.</summary>
 	public void Gallop(float seconds)
 	{

@@ -12,17 +12,8 @@ public class RewardsTests
 		Game g = new Game();
 		g.StartSingleRace();
 		GC.AdsPlayTimeAdd(playedBefore); // earlier play time toward the ad throttle
-		RunToResults(g);
+		g.RunToResults();
 		return g;
-	}
-
-	/// <summary>Gallops past the start, lets the creeper catch the horse, skips a death tip; the stripes are revealed.</summary>
-	static void RunToResults(Game g)
-	{
-		g.Gallop(2);
-		for (int i = 0; i < 20 && !g.Screen().Contains("menu DeathTipsMenu") && !g.Screen().Contains("menu SingleEndMenu"); i++) g.Run("wait 2");
-		if (g.Screen().Contains("menu DeathTipsMenu")) g.Run("press BACK_MENU");
-		g.Run("wait 2");
 	}
 
 	static GameController GC => GameController.staticGC;
@@ -56,7 +47,7 @@ public class RewardsTests
 		Assert.InRange(next - SaveLoadObj.FindTime(), 6 * 3600 - 60, 6 * 3600);
 		Assert.Contains(next.ToString(), File.ReadAllLines(g.SaveFile));
 		g.Run("press PLAY", "wait 0.5");
-		RunToResults(g);
+		g.RunToResults();
 		Assert.DoesNotContain("FREE GIFT!", g.Screen());
 		if (g.Screen().Contains("FREE_GIFT")) g.Run("press FREE_GIFT", "wait 2");
 		Assert.InRange(GC.GetRedRoseCountTotal(), red, red + 20); // only roses picked up on the run
