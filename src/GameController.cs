@@ -439,21 +439,7 @@ public class GameController : MonoBehaviour
 
 	public RaceTrack.ENV_TYPE GetRaceTrackEnvType()
 	{
-		RaceTrack track = RaceTrackCurrent();
-		if (track != raceTrackSingle)
-		{
-			return track.GetEnvType();
-		}
-		// RaceTrackSingle.GetEnvType needs a section above y 0, found by its Update: look here.
-		RaceTrackSection top = null;
-		foreach (RaceTrackSection section in raceTrackSingle.trackSectionsWorking)
-		{
-			if (section != null && section.transform.position.y > (top == null ? 0 : top.transform.position.y))
-			{
-				top = section;
-			}
-		}
-		return top == null ? track.envType : top.envType;
+		return RaceTrackCurrent().GetEnvType();
 	}
 
 	public bool NeedsDarkHud()

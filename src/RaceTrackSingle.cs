@@ -256,12 +256,12 @@ public class RaceTrackSingle : RaceTrack
     }
 
     /// <summary>
-    /// This reads the env type of the top section. It requires farRightIndex to be valid, which it
-    /// isn't before the first Update or right after PrepareRace sets it to -1.
+    /// This reads the env type of the top section; before the first Update after PrepareRace
+    /// (farRightIndex -1) it is the track's own.
     /// </summary>
     public override ENV_TYPE GetEnvType()
     {
-        return trackSectionsWorking[farRightIndex].envType;
+        return farRightIndex < 0 ? envType : trackSectionsWorking[farRightIndex].envType;
     }
 
     /// <summary>
