@@ -303,15 +303,20 @@ public class GameController : MonoBehaviour
 		SaveLoadObj.Save();
 	}
 
+	/// <summary>
+	/// Leaving the app saves only a game that has progress: a look around, or a delete of all
+	/// progress, leaves no save.
+	/// </summary>
 	void OnApplicationPause(bool pauseStatus)
 	{
-		if (pauseStatus)
+		if (pauseStatus && ProgressExists())
 			SaveGameProgress();
 	}
 
 	void OnApplicationQuit()
 	{
-		SaveGameProgress();
+		if (ProgressExists())
+			SaveGameProgress();
 	}
 
 	public bool ProgressExists()
@@ -827,9 +832,14 @@ public class GameController : MonoBehaviour
 		return paused;
 	}
 
+	/// <summary>
+	/// A pause by the player also takes over a pause under the TV ad, so the ad's end does not
+	/// unpause it.
+	/// </summary>
 	public void PauseGame()
 	{
 		paused = true;
+		pausedForAd = false;
 		Time.timeScale = 0f;
 		resumeMenu.TurnOn();
 	}

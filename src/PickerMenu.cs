@@ -192,9 +192,9 @@ public class PickerMenu : MenuBase
 
     public static GameObject GetSilkFrontObject(int playerNum)
     {
-        // Indexes the shared front-object table from SilkSelectMenu.staticThis with this player's
-        // chosen silk front index.
-        return SilkSelectMenu.staticThis.silkFrontObjs[silkSelectMenuList[playerNum].silkFrontIndex];
+        // Indexes this player's own silk picker's front-object table (each picker shuffles its
+        // own) with the player's chosen silk front index.
+        return silkSelectMenuList[playerNum].silkFrontObjs[silkSelectMenuList[playerNum].silkFrontIndex];
     }
 
 

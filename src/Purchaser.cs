@@ -272,7 +272,11 @@ public class Purchaser : MonoBehaviour, IStoreListener
         Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}",
             product.definition.storeSpecificId, failureReason));
 
-        if (RoseShopMenu.roseShopActive)
+        if (String.Equals(product.definition.id, partyModeStrId, StringComparison.Ordinal))
+        {
+            UnlockAllTracksMenu.staticThis.PurchaseFailed();
+        }
+        else if (RoseShopMenu.roseShopActive)
         {
             RoseShopMenu.staticThis.PurchaseFailed();
         }

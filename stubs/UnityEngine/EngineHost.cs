@@ -171,19 +171,27 @@ namespace UnityEngine
 					fixedAcc -= fdt;
 					float keep = Time.deltaTime;
 					Time.deltaTime = fdt;
-					foreach (MonoBehaviour b in Sorted()) if (b.started && Runs(b)) Call(b, "FixedUpdate");
+					Pass("FixedUpdate");
 					PhysicsWorld.Step(fdt);
 					Time.deltaTime = keep;
 				}
 			else fixedAcc = 0;
 
 			UnityEngine.Purchasing.StandInStore.Pump();
-			foreach (MonoBehaviour b in Sorted()) if (b.started && Runs(b)) Call(b, "Update");
+			Pass("Update");
 			RunCoroutines();
 			RunInvokes();
-			foreach (MonoBehaviour b in Sorted()) if (b.started && Runs(b)) Call(b, "LateUpdate");
+			Pass("LateUpdate");
 			RunDestroys();
 			Input.EndFrame();
+		}
+
+		/// <summary>One pass over the behaviours that run when it begins: one switched on during the pass first runs in the next frame.</summary>
+		static void Pass(string message)
+		{
+			List<MonoBehaviour> run = new List<MonoBehaviour>();
+			foreach (MonoBehaviour b in Sorted()) if (b.started && Runs(b)) run.Add(b);
+			foreach (MonoBehaviour b in run) if (Runs(b)) Call(b, message);
 		}
 
 		// ---- coroutines ----
