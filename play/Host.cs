@@ -93,12 +93,14 @@ public class Host
 	static readonly Dictionary<string, Type> buttonObjects = new Dictionary<string, Type> { { "BreedSelectMenu.playButton", typeof(ButtonBase) },
 		{ "RoseShopMenu.removeTVButton", typeof(ButtonBase) }, { "ResumeMenuAds.removeTVButton", typeof(ButtonBase) } };
 
-	// Buttons in the scene that no field names: menu -> "group/name=BUTTON" or "group/name>Menu" (a link) or "name<" (a BackButton).
+	// Buttons in the scene that no field names: menu -> "group/name=BUTTON" or "group/name>Menu" (a link) or "name<" (a BackButton)
+	// or "group/name^field" (a MenuButton to the menu in the menu's field).
 	static readonly Dictionary<string, string[]> sceneButtons = new Dictionary<string, string[]> {
 		{ "MainMenu", new[] { "buttonsGroup/partyButton=PARTY", "buttonsGroup/statsButton>StatsMenu", "buttonsGroup/creditsButton>CreditsMenu",
 			"buttonsGroup/redeemButton>RedeemMenu", "buttonsGroup/roseShopButton>RoseShopMenu" } },
 		{ "DisableGesturesMenu", new[] { "nextButton=NEXT" } },
-		{ "WinnersMenu", new[] { "buttonGroup/customizeButton=CUSTOMIZE" } },
+		{ "WinnersMenu", new[] { "buttonGroup/customizeButton=CUSTOMIZE", "buttonGroup/mainMenuButton^mainMenu" } },
+		{ "SingleEndMenu", new[] { "buttonGroup/mainMenuButton^mainMenu" } }, { "SingleNextPlayMenu", new[] { "buttonGroup/mainMenuButton^mainMenu" } },
 		{ "ResumeMenu", new[] { "giveUpButton=NEXT_MENU" } }, { "ResumeMenuAds", new[] { "giveUpButton=NEXT_MENU" } },
 		{ "RoseShopMenu", new[] { "buyButtonGroup/bunchButton=PURCHASE_ROSE_BUNCH", "buyButtonGroup/bouquetButton=PURCHASE_ROSE_BOUQUET",
 			"buyButtonGroup/vaseButton=PURCHASE_ROSE_VASE", "buyButtonGroup/garlandButton=PURCHASE_ROSE_GARLAND", "restoreButton=RESTORE_PURCHASES", "backButton<" } },
@@ -107,23 +109,28 @@ public class Host
 		{ "StatsMenu", new[] { "backButton<" } }, { "CreditsMenu", new[] { "backButton<" } }, { "SponsorsMenu", new[] { "backButton<" } },
 		{ "BreedSelectMenu", new[] { "backButton<" } }, { "UnlockAllTracksMenu", new[] { "backButton<" } }, { "UpgradeMenu", new[] { "backButton<" } } };
 
-	// Buttons that sit in a group object of their menu (shown and hidden with it).
+	// Buttons (and groups) that sit in a group object of their menu (shown and hidden with it).
 	static readonly Dictionary<string, string> groups = new Dictionary<string, string> {
 		{ "MainMenu.buttonsGroup", "playButton trashProgressButton" },
 		{ "SingleNextPlayMenu.buttonGroup", "playButton customizeButton upgradesButton sponsorsButton videoButton spinWheelButton likeButton rateButton partyButton horsesButton" },
 		{ "SingleEndMenu.buttonGroup", "playButton customizeButton upgradesButton sponsorsButton spinWheelButton likeButton rateButton partyButton horsesButton" },
 		{ "SingleEndMenu.stripeGroup", "videoButton freeGiftButton nextAfterStripeButton" },
-		{ "WinnersMenu.buttonGroup", "playButton" }, { "PartyPayMenu.videoGroup", "videoButton" } };
+		{ "WinnersMenu.buttonGroup", "playButton" }, { "PartyPayMenu.videoGroup", "videoButton" },
+		{ "PartyPayMenu.optionsGroup", "videoGroup hourTextGroup" }, { "BreedSelectMenu.buySection", "buyButton" },
+		{ "UnlockAllTracksMenu.buyButtonObj", "iapButtonBuy" } };
 
 	// Other values the scene sets on an object it holds in a field.
-	// (the element's index is given for arrays): the right hoof pad; the red-rose banks; the pause screen's purchase signs start hidden; the track's start sections laid end to end, each with its make spots;
-	// each obstacle pattern group holds a group of one pattern that places one object at the spawn point; the party tracks' checkpoints 10 apart up
-	// the track and their start places side by side.
+	// (the element's index is given for arrays): the right hoof pad; the red-rose banks; the pause screen's purchase signs start hidden; the like
+	// buttons' address; the track's start sections laid end to end, each with its make spots; each obstacle pattern group holds a group of one
+	// pattern that places one object at the spawn point; the party tracks' checkpoints 10 apart up the track, the second one dropping the seats
+	// nobody touched, and their start places side by side.
 	static readonly Dictionary<string, Action<GameObject, int>> values = new Dictionary<string, Action<GameObject, int>> {
 		{ "PlayerTouchArea.hoofRight", (g, i) => g.GetComponent<hoofTouch>().hoofTouchIndex = 1 },
 		{ "SpinWheelObj.bankShowObj", (g, i) => g.GetComponent<BankShowObj>().goldBank = false },
 		{ "RaceHUD.bankShowObj", (g, i) => g.GetComponent<BankShowObj>().goldBank = false },
 		{ "ResumeMenuAds.waitingButtonObj", (g, i) => g.SetActive(false) }, { "ResumeMenuAds.noNetworkObj", (g, i) => g.SetActive(false) },
+		{ "SingleNextPlayMenu.likeButton", (g, i) => g.GetComponent<WebLinkButton>().webLinkStr = "www.example.com" },
+		{ "SingleEndMenu.likeButton", (g, i) => g.GetComponent<WebLinkButton>().webLinkStr = "www.example.com" },
 		{ "RaceTrackSingle.trackSections", (g, i) => g.transform.position = new Vector3(0f, 5.9f * i, 0f) },
 		{ "RaceTrackSection.makeSpotsHolder", (g, i) => {
 			for (int s = 0; s < RaceTrackSingle.makeSpotMax; s++)
@@ -132,7 +139,9 @@ public class Host
 				spot.SetParent(g.transform, false);
 				spot.localPosition = new Vector3(s % 3 * 2f - 2f, s / 3 * 2.5f, 0f);
 			} } },
-		{ "RaceTrackParty.raceGoals", (g, i) => g.transform.localPosition = new Vector3(0f, 10f * (i + 1), 0f) },
+		{ "RaceTrackParty.raceGoals", (g, i) => {
+			g.transform.localPosition = new Vector3(0f, 10f * (i + 1), 0f);
+			g.GetComponent<RaceCheckpoint>().removeNoRunPlayers = i == 1; } },
 		{ "RaceTrackParty.horseStart", (g, i) => g.transform.localPosition = new Vector3(1.5f * i - 2.25f, 0f, 0f) },
 		{ "RaceTrackTraining.horseStart", (g, i) => g.transform.localPosition = new Vector3(1.5f * i - 2.25f, 0f, 0f) },
 		{ "BarrelPatternController.patternHighGroups", (g, i) => {
@@ -244,7 +253,10 @@ public class Host
 			Component menu = Scene(tf[0]);
 			GameObject group = (GameObject)menu.GetType().GetField(tf[1]).GetValue(menu);
 			foreach (string field in kv.Value.Split(' '))
-				((Component)menu.GetType().GetField(field).GetValue(menu)).transform.SetParent(group.transform, false);
+			{
+				object o = menu.GetType().GetField(field).GetValue(menu);
+				(o as GameObject ?? ((Component)o).gameObject).transform.SetParent(group.transform, false);
+			}
 		}
 		GameController gc = (GameController)Scene("GameController");
 		for (int i = 0; i < gc.partyTracks.Length; i++) gc.partyTracks[i].breedType = partyTracks[i % partyTracks.Length];
@@ -426,7 +438,7 @@ public class Host
 
 	void SceneButton(Component menu, string spec)
 	{
-		Match m = Regex.Match(spec, @"^(?:(\w+)/)?(\w+)(?:=(\w+)|>(\w+)|(<))$");
+		Match m = Regex.Match(spec, @"^(?:(\w+)/)?(\w+)(?:=(\w+)|>(\w+)|(<)|\^(\w+))$");
 		Transform parent = menu.transform;
 		if (m.Groups[1].Success) parent = ((GameObject)menu.GetType().GetField(m.Groups[1].Value).GetValue(menu)).transform;
 		GameObject go = new GameObject(m.Groups[2].Value);
@@ -435,6 +447,7 @@ public class Host
 		ButtonBase b;
 		if (m.Groups[4].Success) { NextMenuButton nb = go.AddComponent<NextMenuButton>(); nb.nextMenu = (MenuBase)Scene(m.Groups[4].Value); b = nb; }
 		else if (m.Groups[5].Success) b = go.AddComponent<BackButton>();
+		else if (m.Groups[6].Success) { MenuButton mb = go.AddComponent<MenuButton>(); mb.nextMenu = (MenuBase)menu.GetType().GetField(m.Groups[6].Value).GetValue(menu); b = mb; }
 		else { b = go.AddComponent<ButtonBase>(); b.buttonIndex = (ButtonBase.BUTTONS)Enum.Parse(typeof(ButtonBase.BUTTONS), m.Groups[3].Value); }
 		b.parentMenu = (MenuBase)menu;
 		toFill.Enqueue(b);
@@ -592,6 +605,14 @@ public class Host
 			Renderer r = g.GetComponent<Renderer>();
 			if ((r != null && !r.enabled) || HiddenMenu(g.transform)) continue;
 			s.Append("text ").Append(PathOf(g.transform)).Append(": ").AppendLine(tm.text.Replace("\n", " / "));
+		}
+		// The silks on show: each pattern (front) and back object with its colour.
+		foreach (GameObject g in Live().Where(g => Regex.IsMatch(g.name, "^(silk(Front|Back)|basicSilkBack|cover(Front|Back))") && !HiddenMenu(g.transform)))
+		{
+			Renderer r = g.GetComponent<Renderer>();
+			if (r == null || !r.enabled) continue;
+			Color c = r.material.color;
+			s.Append("silk ").Append(PathOf(g.transform)).AppendFormat(CultureInfo.InvariantCulture, ": {0:0.00} {1:0.00} {2:0.00}", c.r, c.g, c.b).AppendLine();
 		}
 		return s.ToString();
 	}

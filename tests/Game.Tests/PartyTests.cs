@@ -1,5 +1,6 @@
 // Party play: training, party races with places and wins, track choice, the free-race gate and the winners circle.
 using System;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class PartyTests
@@ -68,6 +69,7 @@ public class PartyTests
 	{
 		Game g = PartyRace();
 		HorsePlayer[] p = GC.GetPlayers();
+		Tap(g, "OP", 1); // player 3 stays in the race; player 4 drops out
 		Tap(g, "NM", 5);
 		Tap(g, "NM ZX", 200, () => p[1].winPlace >= 0);
 		Assert.Equal(-1, p[0].winPlace);
@@ -100,6 +102,7 @@ public class PartyTests
 	{
 		Game g = PartyRace();
 		HorsePlayer[] p = GC.GetPlayers();
+		Tap(g, "NM", 1); // player 2 stays in the race
 		Tap(g, "ZX", 200, () => p[0].winPlace >= 0);
 		g.Run("press WINNERS_CIRCLE", "wait 1.1");
 		string s = g.Screen();
@@ -193,7 +196,10 @@ public class PartyTests
 		Assert.Contains("menu PartyPayMenu: WATCH_VIDEO", g.Screen());
 		Assert.DoesNotContain("countdownText", g.Screen());
 		d.nextFreeRaceTime = SaveLoadObj.FindTime();
-		g.Run("wait 1.2", "press PLAY", "wait 0.2");
+		g.Run("wait 1.2");
+		Assert.Contains("menu PartyPayMenu: PLAY", g.Screen()); // the video offer and the wait go with their group
+		Assert.DoesNotContain("WATCH_VIDEO", g.Screen());
+		g.Run("press PLAY", "wait 0.2");
 		Assert.Contains("countdownText: 3", g.Screen());
 		// the wait ran out before the race: straight to the countdown, free races start again
 		d.freeRaceCount = SaveLoadObj.freeRaceMax;
@@ -214,12 +220,20 @@ public class PartyTests
 		Assert.Contains("countdownText: 3", g.Screen());
 	}
 
+	[Fact] // J7
+	public void PlayersRaceWithThePatternTheyPicked()
+	{
+		Game g = Party();
+		g.Run("press PREVIOUS#5", "wait 0.2", "press PREVIOUS#5", "wait 0.2"); // player 1's silk picker: the pattern after next
+		string picked = Regex.Match(g.Screen(), @"silkSelectCopy\(Clone\)/(silkFrontObjs\d+):").Groups[1].Value;
+		g.Run("press PLAY", "wait 0.2", "press PLAY", "wait 3.1");
+		Assert.Contains("touchAreas0/" + picked + "(Clone):", g.Screen());
+	}
+
 	[Fact]
 	public void SeatsNobodyTappedLeaveAtTheFlaggedCheckpointAndTheRaceEndsWithoutThem()
 	{
-		Game g = Party();
-		GC.partyTracks[0].raceGoals[1].removeNoRunPlayers = true;
-		g.Run("press PLAY", "wait 0.2", "press PLAY", "wait 3.1");
+		Game g = PartyRace();
 		HorsePlayer[] p = GC.GetPlayers();
 		Assert.True(GC.partyTracks[0].backBlocker.activeSelf);
 		Tap(g, "ZX OP", 100, () => Y(0) > 10.5f);

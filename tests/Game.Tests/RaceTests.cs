@@ -94,6 +94,12 @@ public class RaceTests
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(GC.RaceRunning());
 		Assert.True(GC.finishLineCreeper.IsPunched());
+		// a pause pressed under the ad outlasts the ad
+		GC.raceTrackSingle.TVAdSpawner.MakeObjWrapper(horse.transform.position + new Vector3(0f, 0.5f, 0f), 15f);
+		g.Run("wait 0.1", "press PAUSE", "wait 4");
+		Assert.False(Advertisement.isShowing);
+		Assert.True(GC.GamePaused());
+		Assert.Contains("menu ResumeMenuAds", g.Screen());
 	}
 
 	// ---- J17 ----
@@ -112,6 +118,11 @@ public class RaceTests
 		Assert.DoesNotContain("menu ResumeMenuAds", g.Screen());
 		Assert.False(GC.GamePaused());
 		Assert.Equal(1f, Time.timeScale);
+		g.Run("key Escape", "wait 0.1");
+		Assert.True(GC.GamePaused());
+		Assert.Contains("menu ResumeMenuAds", g.Screen());
+		g.Run("key Escape", "wait 0.1");
+		Assert.False(GC.GamePaused());
 		HorsePlayer first = GC.GetCurrentPlayer();
 		g.Run("press PAUSE", "press RESTART");
 		Assert.True(GC.RaceRunning());

@@ -169,9 +169,15 @@ public class RewardsTests
 		GC.racesRunCountParty = 2; // the tracks button shows after two party races
 		g.Run("press PARTY", "wait 0.5");
 		while (g.Screen().Contains("menu FirstTimeMenu")) g.Run("press NEXT", "wait 0.3");
-		g.Run("open TrackMenu", "wait 0.5", "open UnlockAllTracksMenu", "wait 0.5", "press BUY_PARTY_MODE", "wait 1");
+		g.Run("open TrackMenu", "wait 0.5", "open UnlockAllTracksMenu", "wait 0.5");
+		EngineHost.SendMessageTo(g.host.Find("UnlockAllTracksMenu.iapButtonBuy"), "OnMouseDown"); // the store answers on the next frame
+		Assert.True(g.host.Find("UnlockAllTracksMenu.waitingButtonObj").activeSelf);
+		Assert.DoesNotContain("BUY_PARTY_MODE", g.Screen()); // no second buy while waiting
+		g.Run("wait 0.1");
 		Assert.False(UnlockAllTracksMenu.purchasedUnlockAll);
 		Assert.False(g.host.Find("UnlockAllTracksMenu.unlockedAllGroup").activeSelf);
+		Assert.Contains("menu UnlockAllTracksMenu: BUY_PARTY_MODE", g.Screen()); // the refusal brings the buy button back at once
+		Assert.False(g.host.Find("UnlockAllTracksMenu.waitingButtonObj").activeSelf);
 	}
 
 	// J30: restore brings nothing back from an unpaid store; a remove-ads the test marked paid returns (the shop's receipt check).
