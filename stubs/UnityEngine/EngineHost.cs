@@ -324,6 +324,8 @@ namespace UnityEngine
 			loading = false; fixedAcc = 0; frameNum = 0;
 			Time.Reset();
 			Input.Reset();
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			SystemInfo.operatingSystem = System.Runtime.InteropServices.RuntimeInformation.OSDescription;
 			TouchScreenKeyboard.Reset();
 			UnityEngine.Advertisements.Advertisement.Reset();
 			UnityEngine.Purchasing.StandInStore.Reset();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's object model: Object, GameObject, Component, Transform, Behaviour, MonoBehaviour, renderers, text, camera, audio.
+// Stand-in for Unity's object model: Object, GameObject, Component (SendMessage), Transform, Behaviour, MonoBehaviour, renderers, text, camera, audio.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -141,6 +141,9 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>Messages never require a receiver here: a missing one is skipped either way.</summary>
+	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+
 	public class Component : Object
 	{
 		internal GameObject go;
@@ -160,6 +163,7 @@ namespace UnityEngine
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 		public void SendMessage(string methodName) => EngineHost.SendMessageTo(go, methodName);
 		public void SendMessage(string methodName, object value) => EngineHost.SendMessageTo(go, methodName, value);
+		public void SendMessage(string methodName, SendMessageOptions options) => EngineHost.SendMessageTo(go, methodName);
 		// called on a fresh clone after its fields were copied from the original
 		internal virtual void OnCloned(Component original) { }
 	}

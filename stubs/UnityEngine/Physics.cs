@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics: Rigidbody2D, Collider2D (box, circle), Collision2D, Physics2D.LinecastNonAlloc,
+// Stand-in for Unity's physics: Rigidbody2D, Collider2D (box, circle), Collision2D, Physics2D.LinecastNonAlloc and OverlapPoint,
 // and the 3D Rigidbody the spin wheel turns. Plain: bodies integrate forces, torque and drag with zero gravity;
 // colliders only report overlaps (trigger and collision messages), no collision response is simulated.
 using System.Collections.Generic;
@@ -216,6 +216,17 @@ namespace UnityEngine
 			for (int i = 0; i < n; i++)
 				results[i] = new RaycastHit2D { c = hits[i].Value };
 			return n;
+		}
+
+		/// <summary>The enabled collider on an active object that holds the point; of several, the one with the lowest z
+		/// (on a tie the first in scene order); null if none.</summary>
+		public static Collider2D OverlapPoint(Vector2 point)
+		{
+			Collider2D found = null;
+			foreach (Collider2D c in PhysicsWorld.Colliders())
+				if (PhysicsWorld.SegmentHit(c, point.x, point.y, 0f, 0f) == 0f && (found == null || c.transform.position.z < found.transform.position.z))
+					found = c;
+			return found;
 		}
 	}
 

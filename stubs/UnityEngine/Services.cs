@@ -1,8 +1,9 @@
-// Stand-in for Unity's services and devices: Application, Screen, Input, Time, Debug, WWW, TouchScreenKeyboard, Gizmos, attributes.
+// Stand-in for Unity's services and devices: Application, SystemInfo, Screen, Input, Time, Debug, WWW, TouchScreenKeyboard, Gizmos, attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
+using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -18,7 +19,8 @@ namespace UnityEngine
 	public static class Application
 	{
 		static string persistent;
-		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+		/// <summary>Settable by the host; default: LinuxPlayer (a desktop).</summary>
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		/// <summary>Settable by the host; default: a folder under the temp dir. Created when read, as Unity does.</summary>
 		public static string persistentDataPath
 		{
@@ -37,6 +39,12 @@ namespace UnityEngine
 		[Obsolete("Use SceneManager.LoadScene")]
 		public static void LoadLevel(string name) { EngineHost.onLoadLevel?.Invoke(name); }
 		public static void Quit() { Console.Out.WriteLine("Application.Quit"); }
+	}
+
+	public static class SystemInfo
+	{
+		/// <summary>Settable by the host; default: this machine's OS description.</summary>
+		public static string operatingSystem { get; set; } = RuntimeInformation.OSDescription;
 	}
 
 	public static class Screen
@@ -113,13 +121,20 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) => downs.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => ups.Contains(key);
 		public static Vector3 mousePosition { get; set; }
-		public static Touch[] touches => new Touch[0];
-		public static int touchCount => 0;
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		static Touch[] current = new Touch[0];
+		/// <summary>Host: the touches on the screen, until it sets others.</summary>
+		public static void SetTouches(params Touch[] touches) { current = touches; }
+		public static Touch[] touches => (Touch[])current.Clone();
+		public static int touchCount => current.Length;
+		public static Touch GetTouch(int index)
+		{
+			if (index < 0 || index >= current.Length) throw new ArgumentException("Index out of bounds.");
+			return current[index];
+		}
 		public static Vector3 acceleration => Vector3.zero;
 		public static bool multiTouchEnabled { get; set; } = true;
 		internal static void EndFrame() { downs.Clear(); ups.Clear(); }
-		internal static void Reset() { held.Clear(); downs.Clear(); ups.Clear(); mousePosition = Vector3.zero; multiTouchEnabled = true; }
+		internal static void Reset() { held.Clear(); downs.Clear(); ups.Clear(); mousePosition = Vector3.zero; multiTouchEnabled = true; current = new Touch[0]; }
 	}
 
 	public static class Gizmos
