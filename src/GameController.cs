@@ -1056,11 +1056,56 @@ public class GameController : MonoBehaviour
 		{
 			return 0;
 		}
-		System.Version version = System.Environment.OSVersion.Version;
-		return version.Major + version.Minor / 10f;
+		// "iPhone OS 9.3.1" on a device. The major version only: the callers' "> 7" asks for iOS 8, which has app-settings:.
+		string[] words = SystemInfo.operatingSystem.Split(' ');
+		int major;
+		int.TryParse(words[words.Length - 1].Split('.')[0], out major);
+		return major;
 	}
 
 	// Update ---------------------------------------------------------------------------------------
+
+	/// <summary>
+	/// A touch that begins or ends goes to the collider under it: hoof pads on iPhone take the tap as
+	/// the keys give it (elsewhere their OnMouseDown counts it), everything else gets OnTouchDown or
+	/// OnTouchUp.
+	/// </summary>
+	void DispatchTouches()
+	{
+		foreach (Touch touch in Input.touches)
+		{
+			bool began = touch.phase == TouchPhase.Began;
+			if (!began && touch.phase != TouchPhase.Ended)
+			{
+				continue;
+			}
+			lastTouchIndex = touch.fingerId;
+			Collider2D hit = Physics2D.OverlapPoint(Camera.main.ScreenToWorldPoint(touch.position));
+			if (hit == null)
+			{
+				continue;
+			}
+			if (DebugLog)
+				Debug.Log("touch " + touch.fingerId + " " + touch.phase + " on " + hit.name);
+			hoofTouch hoof = hit.GetComponent<hoofTouch>();
+			if (hoof != null && Application.platform == RuntimePlatform.IPhonePlayer)
+			{
+				if (began)
+				{
+					hoof.Touched();
+					hoof.SetTouchDown(touch.fingerId);
+				}
+				else
+				{
+					hoof.SetTouchUp(touch.fingerId);
+				}
+			}
+			else
+			{
+				hit.SendMessage(began ? "OnTouchDown" : "OnTouchUp", SendMessageOptions.DontRequireReceiver);
+			}
+		}
+	}
 
 	void Update()
 	{
@@ -1069,6 +1114,8 @@ public class GameController : MonoBehaviour
 			mainMenuShown = true;
 			mainMenu.TurnOn();
 		}
+
+		DispatchTouches();
 
 		if (pausedForAd && !AdThing.staticThis.AdIsShowing())
 		{
