@@ -167,14 +167,17 @@ public class Host
 	static readonly HashSet<string> artChild = new HashSet<string> { "FxSpawnObj" }; // picks one of its children as its art
 	static readonly HashSet<string> triggers = new HashSet<string> { "PowerItemBase", "RoseCollect", "RoseMagnet", "FinishLineCreeper", "RaceCheckpoint" };
 	static readonly HashSet<string> wide = new HashSet<string> { "FinishLineCreeper", "RaceCheckpoint" }; // across the track
+	static readonly Type[] clickables = { typeof(ButtonBase), typeof(hoofTouch), typeof(SpinWheelObj), typeof(SlideHorseGroup) }; // a collider each
 	static readonly HashSet<string> textObjects = new HashSet<string> { "letterKeyLeft", "letterKeyRight", "horseButton" }; // besides ...Text fields (horseButton: a button with its label)
 
 	// ---- start ----
 
-	public Host(string saveDir = null, string rewards = null, int? seed = null)
+	public Host(string saveDir = null, string rewards = null, int? seed = null, RuntimePlatform? platform = null, string os = null)
 	{
 		ResetStatics();
 		EngineHost.Clear();
+		if (platform.HasValue) Application.platform = platform.Value;
+		if (os != null) SystemInfo.operatingSystem = os;
 		EngineHost.executionOrder = new Dictionary<Type, int> { { typeof(GameController), -100 }, { typeof(Camera2D), -90 } };
 		EngineHost.onException = e => log.AppendLine("exception: " + e.GetType().Name + ": " + e.Message + " at " + Where(e));
 		EngineHost.onLoadLevel = name => pendingLevel = name;
@@ -258,7 +261,37 @@ public class Host
 		PowerupHudMenu hud = (PowerupHudMenu)Scene("PowerupHudMenu");
 		Object.Destroy(hud.pbuttonArray[4].gameObject);
 		hud.pbuttonArray[4] = hud.pbuttonSpecialArray[0];
+		Clickables();
 		EngineHost.EndLoad();
+	}
+
+	/// <summary>Each clickable gets a collider if it has none, for touches to find; a trigger, which the race's contact
+	/// handlers pass by (they look for other parts). The buttons and hoof pads of each menu or touch area take the slots
+	/// in turn, so no two share a point on screen; the wheel and the breed slider keep the centre.</summary>
+	void Clickables()
+	{
+		// The menus stand in front of the track (a touch finds the lowest z) at the z that MenuBase gives an active menu.
+		foreach (Component m in scene.Values) if (m is MenuBase) m.transform.position = new Vector3(0f, 0f, -6f);
+		Dictionary<Transform, int> taken = new Dictionary<Transform, int>();
+		foreach (GameObject go in EngineHost.AllObjects)
+		{
+			Component c = clickables.Select(t => go.GetComponent(t)).FirstOrDefault(x => x != null);
+			if (c == null) continue;
+			if (go.GetComponent<Collider2D>() == null)
+			{
+				if (c is SpinWheelObj) go.AddComponent<CircleCollider2D>().radius = 4f; // the wheel's face
+				else go.AddComponent<BoxCollider2D>().size = c is SlideHorseGroup ? new Vector2(12f, 3f) : Vector2.one; // the breeds' strip; a button
+				go.GetComponent<Collider2D>().isTrigger = true;
+			}
+			if (c is SpinWheelObj || c is SlideHorseGroup) continue;
+			Transform owner = go.transform.parent;
+			while (owner.parent != null && owner.GetComponent<MenuBase>() == null && owner.GetComponent<PlayerTouchArea>() == null) owner = owner.parent;
+			int k;
+			taken.TryGetValue(owner, out k);
+			taken[owner] = k + 1;
+			// rows of 12 slots 1.2 apart from the top down, the left and right side in turn from the edges in
+			go.transform.position = owner.position + new Vector3((k % 2 == 0 ? -1f : 1f) * (6.6f - 1.2f * (k / 2 % 6)), 3.6f - 1.2f * (k / 12), 0f);
+		}
 	}
 
 	IEnumerable<Type> SceneTypes()
@@ -482,8 +515,25 @@ public class Host
 
 	static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
+	static bool Phone => Application.platform == RuntimePlatform.IPhonePlayer;
+
+	/// <summary>One finger (id 0) on the screen at p in that phase; GameController hands touches on.</summary>
+	static void Finger(Vector2 p, TouchPhase phase) => Input.SetTouches(new Touch { fingerId = 0, position = p, phase = phase, tapCount = 1 });
+
 	void Click(GameObject go, float hold)
 	{
+		if (Phone)
+		{
+			Vector2 p = Camera.main.WorldToScreenPoint(go.transform.position);
+			Finger(p, TouchPhase.Began);
+			Frame();
+			Finger(p, TouchPhase.Stationary);
+			if (hold > step) Seconds(hold - step);
+			Finger(p, TouchPhase.Ended);
+			Frame();
+			Input.SetTouches();
+			return;
+		}
 		EngineHost.SendMessageTo(go, "OnMouseDown");
 		Seconds(Math.Max(hold, step));
 		EngineHost.SendMessageTo(go, "OnMouseUp");
@@ -495,11 +545,19 @@ public class Host
 		Camera cam = Camera.main;
 		Vector3 start = cam != null ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f);
 		Input.mousePosition = new Vector3(start.x, start.y, 0f);
-		EngineHost.SendMessageTo(go, "OnMouseDown");
+		MouseOrFinger(go, "OnMouseDown", TouchPhase.Began);
 		Frame();
-		for (int i = 1; i <= 10; i++) { Input.mousePosition = new Vector3(start.x + dx * i / 10f, start.y + dy * i / 10f, 0f); Frame(); }
-		EngineHost.SendMessageTo(go, "OnMouseUp");
+		for (int i = 1; i <= 10; i++) { Input.mousePosition = new Vector3(start.x + dx * i / 10f, start.y + dy * i / 10f, 0f); MouseOrFinger(go, null, TouchPhase.Moved); Frame(); }
+		MouseOrFinger(go, "OnMouseUp", TouchPhase.Ended);
 		Frame();
+		Input.SetTouches();
+	}
+
+	/// <summary>On the phone a finger at the mouse's point in that phase, else the mouse message to the object.</summary>
+	static void MouseOrFinger(GameObject go, string message, TouchPhase phase)
+	{
+		if (Phone) Finger(Input.mousePosition, phase);
+		else if (message != null) EngineHost.SendMessageTo(go, message);
 	}
 
 	/// <summary>The menus on screen: active menus not parked OFF, in scene order.</summary>
