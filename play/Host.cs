@@ -97,7 +97,7 @@ public class Host
 	static readonly Dictionary<string, string[]> sceneButtons = new Dictionary<string, string[]> {
 		{ "MainMenu", new[] { "buttonsGroup/partyButton=PARTY", "buttonsGroup/statsButton>StatsMenu", "buttonsGroup/creditsButton>CreditsMenu",
 			"buttonsGroup/redeemButton>RedeemMenu", "buttonsGroup/roseShopButton>RoseShopMenu" } },
-		{ "DisableGesturesMenu", new[] { "nextButton=NEXT" } },
+		{ "DisableGesturesMenu", new[] { "nextButton=NEXT", "settingsButton=DISABLE_M_TOUCH" } },
 		{ "WinnersMenu", new[] { "buttonGroup/customizeButton=CUSTOMIZE" } },
 		{ "ResumeMenu", new[] { "giveUpButton=NEXT_MENU" } }, { "ResumeMenuAds", new[] { "giveUpButton=NEXT_MENU" } },
 		{ "RoseShopMenu", new[] { "buyButtonGroup/bunchButton=PURCHASE_ROSE_BUNCH", "buyButtonGroup/bouquetButton=PURCHASE_ROSE_BOUQUET",
