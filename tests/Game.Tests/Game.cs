@@ -10,11 +10,11 @@ public class Game
 	public readonly Host host;
 	public readonly string saveDir;
 
-	public Game(string saveDir = null, string rewards = null)
+	public Game(string saveDir = null, string rewards = null, UnityEngine.RuntimePlatform? platform = null)
 	{
 		this.saveDir = saveDir ?? Path.Combine(Path.GetTempPath(), "horse-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(this.saveDir);
-		host = new Host(this.saveDir, rewards ?? "http://127.0.0.1:9/", 1);
+		host = new Host(this.saveDir, rewards ?? "http://127.0.0.1:9/", 1, platform);
 	}
 
 	/// <summary>Runs the commands, one a line; fails on a host error or an exception the game threw.</summary>

@@ -52,6 +52,18 @@ public class RaceTests
 		Assert.Equal(total, SaveLoadObj.savedGame.gameData.distanceTotal);
 	}
 
+	// On a phone the taps are touches: GameController hands each to what is under the finger, a button or a hoof pad.
+	[Fact]
+	public void OnIPhoneATouchPressesAButtonAndAHoofPad()
+	{
+		Game g = new Game(platform: RuntimePlatform.IPhonePlayer);
+		g.StartSingleRace();
+		Assert.True(GC.RaceRunning());
+		for (int i = 0; i < 10; i++) g.Run("click hoofLeft 0.05", "wait 0.05", "click hoofRight 0.05", "wait 0.05");
+		Assert.Equal(20, GC.touchAreas[0].TouchedCount());
+		Assert.True(GC.raceRunDist > 3, "distance " + GC.raceRunDist);
+	}
+
 	// ---- J12 ----
 
 	[Fact]
