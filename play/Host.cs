@@ -279,7 +279,7 @@ public class Host
 
 	/// <summary>Each clickable gets a collider if it has none, for touches to find; a trigger, which the race's contact
 	/// handlers pass by (they look for other parts). The buttons and hoof pads of each menu or touch area take the slots
-	/// in turn, so no two share a point on screen; the wheel and the breed slider keep the centre.</summary>
+	/// in turn, the pads in rows of their own, so no two share a point on screen; the wheel and the breed slider keep the centre.</summary>
 	void Clickables()
 	{
 		// The menus stand in front of the track (a touch finds the lowest z) at the z that MenuBase gives an active menu.
@@ -301,8 +301,9 @@ public class Host
 			int k;
 			taken.TryGetValue(owner, out k);
 			taken[owner] = k + 1;
-			// rows of 12 slots 1.2 apart from the top down, the left and right side in turn from the edges in
-			go.transform.position = owner.position + new Vector3((k % 2 == 0 ? -1f : 1f) * (6.6f - 1.2f * (k / 2 % 6)), 3.6f - 1.2f * (k / 12), 0f);
+			// rows of 12 slots 1.2 apart, the left and right side in turn from the edges in; a menu's from the top down (2 rows
+			// at most, down to 1.9), a touch area's across the middle, which the party seats' moves (1.71 at most) keep clear of them
+			go.transform.position = owner.position + new Vector3((k % 2 == 0 ? -1f : 1f) * (6.6f - 1.2f * (k / 2 % 6)), (c is hoofTouch ? 0f : 3.6f) - 1.2f * (k / 12), 0f);
 		}
 	}
 
