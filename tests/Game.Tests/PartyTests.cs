@@ -8,9 +8,9 @@ public class PartyTests
 	static GameController GC => GameController.staticGC;
 
 	/// <summary>Main menu PARTY, through the first-time pages, to the party picker.</summary>
-	static Game Party()
+	static Game Party(UnityEngine.RuntimePlatform? platform = null)
 	{
-		Game g = new Game();
+		Game g = new Game(platform: platform);
 		g.Run("press PARTY", "wait 0.5");
 		while (g.Screen().Contains("menu FirstTimeMenu")) g.Run("press NEXT", "wait 0.3");
 		g.Run("wait 0.2");
@@ -18,9 +18,9 @@ public class PartyTests
 	}
 
 	/// <summary>Picker PLAY (training), training PLAY, the countdown: the party race runs.</summary>
-	static Game PartyRace()
+	internal static Game PartyRace(UnityEngine.RuntimePlatform? platform = null)
 	{
-		Game g = Party();
+		Game g = Party(platform);
 		g.Run("press PLAY", "wait 0.2", "press PLAY", "wait 3.1");
 		return g;
 	}

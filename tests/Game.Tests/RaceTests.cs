@@ -64,10 +64,7 @@ public class RaceTests
 		Assert.True(GC.raceRunDist > 3, "distance " + GC.raceRunDist);
 
 		// a party race: player 3's pads, under the party pause menu, take player 3 to the line alone
-		g = new Game(platform: RuntimePlatform.IPhonePlayer);
-		g.Run("press PARTY", "wait 0.5");
-		while (g.Screen().Contains("menu FirstTimeMenu")) g.Run("press NEXT", "wait 0.3");
-		g.Run("press PLAY", "wait 0.2", "press PLAY", "wait 3.2");
+		g = PartyTests.PartyRace(RuntimePlatform.IPhonePlayer);
 		HorsePlayer three = GC.GetPlayers()[2];
 		for (int i = 0; i < 150 && three.winPlace < 0; i++) g.Run("click hoofLeft#3 0.05", "click hoofRight#3 0.05");
 		Assert.Equal(0, three.winPlace);
