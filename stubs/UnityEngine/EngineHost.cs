@@ -337,7 +337,7 @@ namespace UnityEngine
 			TouchScreenKeyboard.Reset();
 			UnityEngine.Advertisements.Advertisement.Reset();
 			UnityEngine.Purchasing.StandInStore.Reset();
-			typeof(EngineHost).Assembly.GetType("UnityEngine.PhysicsWorld")?.GetMethod("Clear", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(null, null);
+			PhysicsWorld.Clear();
 		}
 
 		// ---- Instantiate ----
