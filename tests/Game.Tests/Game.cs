@@ -34,12 +34,18 @@ public class Game
 
 	public string SaveFile => Path.Combine(saveDir, "kdperySaveFile.kdd");
 
+	/// <summary>Presses the main menu's button and goes on through the first-time pages.</summary>
+	public void PastFirstTime(string button)
+	{
+		Run("press " + button, "wait 0.5");
+		while (Screen().Contains("menu FirstTimeMenu"))
+			Run("press NEXT", "wait 0.3");
+	}
+
 	/// <summary>Main menu PLAY through the first-time pages to the single picker, then PLAY: a run starts.</summary>
 	public void StartSingleRace()
 	{
-		Run("press PLAY", "wait 0.5");
-		while (Screen().Contains("menu FirstTimeMenu"))
-			Run("press NEXT", "wait 0.3");
+		PastFirstTime("PLAY");
 		Run("wait 0.5", "press PLAY", "wait 0.5");
 	}
 

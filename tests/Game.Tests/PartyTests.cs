@@ -11,8 +11,7 @@ public class PartyTests
 	static Game Party(UnityEngine.RuntimePlatform? platform = null)
 	{
 		Game g = new Game(platform: platform);
-		g.Run("press PARTY", "wait 0.5");
-		while (g.Screen().Contains("menu FirstTimeMenu")) g.Run("press NEXT", "wait 0.3");
+		g.PastFirstTime("PARTY");
 		g.Run("wait 0.2");
 		return g;
 	}

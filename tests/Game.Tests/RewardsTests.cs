@@ -167,8 +167,7 @@ public class RewardsTests
 	{
 		Game g = new Game();
 		GC.racesRunCountParty = 2; // the tracks button shows after two party races
-		g.Run("press PARTY", "wait 0.5");
-		while (g.Screen().Contains("menu FirstTimeMenu")) g.Run("press NEXT", "wait 0.3");
+		g.PastFirstTime("PARTY");
 		g.Run("open TrackMenu", "wait 0.5", "open UnlockAllTracksMenu", "wait 0.5");
 		EngineHost.SendMessageTo(g.host.Find("UnlockAllTracksMenu.iapButtonBuy"), "OnMouseDown"); // the store answers on the next frame
 		Assert.True(g.host.Find("UnlockAllTracksMenu.waitingButtonObj").activeSelf);
