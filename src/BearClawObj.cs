@@ -108,8 +108,7 @@ public class BearClawObj : MonoBehaviour
 					this.transform.localScale = new Vector3(currentScale,currentScale,1f);
 				}
 				
-				// Advances by the rider's time scale and not deltaTime, so the swing length
-				// follows that scale.
+				// Advances by the rider's scaled deltaTime, so the swing length follows that scale.
 				swingTime += ownerHorse.GetTimeScale();
 				if(swingTime>=swingTimeMax)
 				{

@@ -285,6 +285,7 @@ public class ButtonBase : MonoBehaviour
 		// OnTouchDown instead.
 		if( Application.platform == RuntimePlatform.WindowsEditor ||
 		    Application.platform == RuntimePlatform.OSXEditor ||
+		    Application.platform == RuntimePlatform.OSXPlayer ||
 		    Application.platform == RuntimePlatform.WindowsPlayer ||
 		    Application.platform == RuntimePlatform.LinuxPlayer)
 		{

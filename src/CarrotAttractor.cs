@@ -27,8 +27,8 @@ public class CarrotAttractor : MonoBehaviour
 			carrotArt.transform.eulerAngles = new Vector3( 0f, 0f, 20f + 40f*Mathf.Sin(4f * currentStateTimer));
 			transform.eulerAngles = new Vector3( 0f, 0f, 0f);
 
-			// Lerping a raw angle can take the long way around the 0/360 wrap.
-			float useAngle = Mathf.Lerp( horsePlayer.transform.eulerAngles.z, 90f, 0.1f);
+			// Turns the short way around the 0/360 wrap.
+			float useAngle = Mathf.LerpAngle( horsePlayer.transform.eulerAngles.z, 90f, 0.1f);
 			horsePlayer.transform.eulerAngles = new Vector3( 0f,0f, useAngle);
 
 			horsePlayer.GetComponent<Rigidbody2D>().AddForce( new Vector2( 0f, 2f));

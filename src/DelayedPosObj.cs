@@ -27,7 +27,9 @@ public class DelayedPosObj : MonoBehaviour
 			}
 			posX[0] = parentObj.gameObject.transform.position.x;
 			posY[0] = parentObj.gameObject.transform.position.y;
-			this.gameObject.SetActive(parentObj.activeSelf);
+			// Shown and hidden with the parent through its renderers: an inactive follower would
+			// get no Update to turn itself back on.
+			foreach (Renderer r in GetComponentsInChildren<Renderer>()) r.enabled = parentObj.activeSelf;
 			gameObject.transform.position = new Vector3(posX[posX.Length-1],
 				posY[posY.Length-1], parentObj.gameObject.transform.position.z);
 		}

@@ -7,7 +7,8 @@ public class DisableGesturesMenu : MenuBase
 	public override void TurnOn()
 	{
 		base.TurnOn();
-		disableButton.gameObject.SetActive(false);
+		// The settings button shows where it can open the app's settings page.
+		disableButton.gameObject.SetActive(GameController.iOSVersion() > 7.0f);
 	}
 	
 	public override bool ProcessButtonDown(ButtonBase.BUTTONS buttonIndex, ButtonBase buttonDown)

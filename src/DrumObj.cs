@@ -34,7 +34,6 @@ public class DrumObj : SpawnObjBase
             // drumIndex is static, so all drums share one rotation through the drum clips and it
             // wraps at the array length.
             GameController.staticGC.PlayAudioClip(GameController.staticGC.audioDrum[drumIndex]);
-            GameController.staticGC.PlayAudioClip(GameController.staticGC.audioDrum[drumIndex]);
             drumIndex++;
             if (drumIndex >= GameController.staticGC.audioDrum.Length)
             {

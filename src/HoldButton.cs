@@ -114,12 +114,11 @@ public class HoldButton : ButtonBase
 	}
 
 	/// <summary>
-	/// Mouse release goes to BUTTON_UP and a touch release to WAIT; both stop the hold before it
-	/// fires.
+	/// A mouse or touch release goes back to WAIT; both stop the hold before it fires.
 	/// </summary>
 	public virtual void OnMouseUp()
 	{
-		SetState(STATE.BUTTON_UP);
+		SetState(STATE.WAIT);
 	}
 	
 	public virtual void OnTouchUp()

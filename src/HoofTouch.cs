@@ -58,8 +58,8 @@ public class hoofTouch : MonoBehaviour
 	
 	public void MoveSide(Vector2 sidePos)
 	{
-		// The current z is added to itself, so the pad's z doubles unless it is zero.
-		this.gameObject.transform.position = this.gameObject.transform.position + new Vector3(sidePos.x, sidePos.y, this.gameObject.transform.position.z);
+		// Moves in x and y only; the pad keeps its depth.
+		this.gameObject.transform.position = this.gameObject.transform.position + new Vector3(sidePos.x, sidePos.y, 0f);
 		origPos = this.gameObject.transform.position;
 	}
 	

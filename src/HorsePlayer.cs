@@ -1834,6 +1834,7 @@ public class HorsePlayer : MonoBehaviour {
             Vector2 forceToMake = new Vector2(0, boostPushMod);
             rigid2D.AddForce(forceToMake);
 
+            boostDirtMarkTimer -= GetTimeScale();
             if (boostDirtMarkTimer <= 0) {
                 boostDirtMarkTimer = boostDirtMarkTimeMax;
 
@@ -1943,9 +1944,9 @@ public class HorsePlayer : MonoBehaviour {
             break;
         }
 
-        // Nothing below runs in INIT, in CROSSED_FINISH or while paused. Powers, stamina and the
-        // verlet parts freeze in those states.
-        if (currentState != STATE.INIT && currentState != STATE.CROSSED_FINISH && !GameController.staticGC.GamePaused()) {
+        // Nothing below runs in INIT or while paused. Powers, stamina and the verlet parts freeze
+        // in those states; after the finish the cut powers run out and the horse slides to a stop.
+        if (currentState != STATE.INIT && !GameController.staticGC.GamePaused()) {
 
             UpdatePowers();
 
@@ -2074,7 +2075,11 @@ public class HorsePlayer : MonoBehaviour {
     /// </summary>
     private void CollideBumpParty(Collision2D coll) {
 
-        Vector2 bumpPhysicsNormal = coll.contacts[0].normal;
+        // The contact list can be empty on a stay callback; the normal then defaults to zero.
+        Vector2 bumpPhysicsNormal = Vector2.zero;
+        if (coll.contacts != null && coll.contacts.Length > 0) {
+            bumpPhysicsNormal = coll.contacts[0].normal;
+        }
         if (bumpPhysicsNormal == Vector2.zero) {
 
             Vector2 forceToMake = new Vector2(-10 * pushVec.x, 0);
@@ -2778,20 +2783,21 @@ public class HorsePlayer : MonoBehaviour {
         // times larger.
         Vector2 forceToMake = new Vector2(upgradeMod * runSpeedModActive * pushVec.x, upgradeMod * runSpeedModActive * -pushVec.y);
 
-        // The tiny multiplier is applied to the stored torqueMod itself, not to a local copy.
+        // The tiny multiplier applies to this step's torque only, not to the stored torqueMod.
+        float stepTorqueMod = torqueMod;
         if (tinyPowerLifetime > 0) {
-            torqueMod *= tinyScaleChange;
+            stepTorqueMod *= tinyScaleChange;
         }
 
         if (bumpTimer <= 0) {
 
             rigid2D.AddRelativeForce(forceToMake);
 
-            rigid2D.AddTorque(torqueMod * runSpeedModActive * -pushTorqueActive);
+            rigid2D.AddTorque(stepTorqueMod * runSpeedModActive * -pushTorqueActive);
 
         } else {
 
-            rigid2D.AddTorque(torqueMod * runSpeedModActive * -pushTorqueActive);
+            rigid2D.AddTorque(stepTorqueMod * runSpeedModActive * -pushTorqueActive);
         }
 
         // Hooves only kick and leave marks on the ground. In flight a tap only turns and pushes.
@@ -2846,19 +2852,20 @@ public class HorsePlayer : MonoBehaviour {
 
         Vector2 forceToMake = new Vector2(upgradeMod * runSpeedModActive * pushVec.x, upgradeMod * runSpeedModActive * pushVec.y);
 
+        float stepTorqueMod = torqueMod;
         if (tinyPowerLifetime > 0) {
-            torqueMod *= tinyScaleChange;
+            stepTorqueMod *= tinyScaleChange;
         }
 
         if (bumpTimer <= 0) {
 
             rigid2D.AddRelativeForce(forceToMake);
 
-            rigid2D.AddTorque(torqueMod * runSpeedModActive * pushTorqueActive);
+            rigid2D.AddTorque(stepTorqueMod * runSpeedModActive * pushTorqueActive);
 
         } else {
 
-            rigid2D.AddTorque(torqueMod * runSpeedModActive * pushTorqueActive);
+            rigid2D.AddTorque(stepTorqueMod * runSpeedModActive * pushTorqueActive);
         }
 
         if (flyingPowerLifetime <= 0) {

@@ -51,9 +51,8 @@ public class HourTextGroup : MonoBehaviour
         float drawTimeTemp = drawTime * 100;
 
         int count = 0;
-        // Strict greater-than: exactly 60.00 s stays as 59 whole seconds plus 100 hundredths
-        // rather than becoming one minute.
-        while (drawTimeTemp > 60*100 && count<10000)
+        // Exactly 60.00 s becomes one minute.
+        while (drawTimeTemp >= 60*100 && count<10000)
         {
             drawTimeTemp -= 60*100;
             minutes++;
@@ -71,7 +70,7 @@ public class HourTextGroup : MonoBehaviour
         }
  
         count = 0;
-        while (drawTimeTemp > 1*100 && count<10000)
+        while (drawTimeTemp >= 1*100 && count<10000)
         {
             drawTimeTemp -= 1*100;
             seconds++;

@@ -76,9 +76,7 @@ public class LetterGameFoundObj : MonoBehaviour
             }
             else
             {
-                // Touch positions are screen coordinates and are used here without conversion to
-                // world space, unlike the mouse path.
-                targetPos = Input.GetTouch(fingerId).position;
+                targetPos = Camera.main.ScreenToWorldPoint(Input.GetTouch(fingerId).position);
             }
 			if (GameController.DebugLog)
 				Debug.Log(name+" ProcessDown " + fingerId);
@@ -108,7 +106,7 @@ public class LetterGameFoundObj : MonoBehaviour
     {
         // Mouse dragging is only taken on editor and desktop builds so it does not double up with
         // touch on phones.
-        if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.LinuxPlayer)
+        if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.LinuxPlayer)
         {
             if (GameController.DebugLog)
                 Debug.Log("OnMouseDown " + name);
@@ -119,12 +117,12 @@ public class LetterGameFoundObj : MonoBehaviour
 
     public virtual void OnMouseUp()
     {
-        if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.LinuxPlayer)
+        if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.LinuxPlayer)
         {
             if (GameController.DebugLog)
                 Debug.Log("OnMouseUp " + name);
             ProcessUp();
-            mouseDown = true;
+            mouseDown = false;
         }
     }
 	
@@ -139,7 +137,7 @@ public class LetterGameFoundObj : MonoBehaviour
                 }
                 else
                 {
-                    targetPos = Input.GetTouch(fingerId).position;
+                    targetPos = Camera.main.ScreenToWorldPoint(Input.GetTouch(fingerId).position);
                 }
 				break;
 		}

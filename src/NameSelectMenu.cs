@@ -137,13 +137,13 @@ public class NameSelectMenu : MenuBase
     void NextName()
     {
         horseNameIndex++;
-        if (horseNameIndex >= PickerMenu.horseNames.Length)
-        {
-            horseNameIndex = 0;
-        }
-        else if (horseNameIndex == nameIndexRight + 1)
+        if (horseNameIndex == nameIndexRight + 1)
         {
             horseNameIndex = nameIndexLeft;
+        }
+        else if (horseNameIndex >= PickerMenu.horseNames.Length)
+        {
+            horseNameIndex = 0;
         }
 
         // Seen flags follow step count, not name index, so 17 steps one way mark the whole window.
@@ -161,13 +161,13 @@ public class NameSelectMenu : MenuBase
     void PrevName()
     {
         horseNameIndex--;
-        if (horseNameIndex < 0)
-        {
-            horseNameIndex = PickerMenu.horseNames.Length - 1;
-        }
-        else if (horseNameIndex == nameIndexLeft - 1)
+        if (horseNameIndex == nameIndexLeft - 1)
         {
             horseNameIndex = nameIndexRight;
+        }
+        else if (horseNameIndex < 0)
+        {
+            horseNameIndex = PickerMenu.horseNames.Length - 1;
         }
 
         namesSeenIndex--;

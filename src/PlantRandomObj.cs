@@ -21,10 +21,11 @@ public class PlantRandomObj : MonoBehaviour {
             child.transform.eulerAngles = new Vector3(0,0,Random.Range(angleRangeMin,angleRangeMax));
         }
 
-        // Destroy is deferred to the end of the frame, so the alpha step below still runs on a
-        // deleted object.
+        // Destroy is deferred to the end of the frame, so a deleted object returns before the
+        // alpha step.
         if (Random.Range(0,100) < percentChanceDelete) {
             Destroy(this.gameObject);
+            return;
         }
 
         // Alpha is only randomized when the minimum is below 1; with the default 1..1 the material

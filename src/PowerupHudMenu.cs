@@ -27,6 +27,9 @@ public class PowerupHudMenu : MenuBase
     /// </summary>
     public static int[] powerupCosts = new int[] { 5, 15, 14, 9, 11 };//pow, boost, freeze, bump
 
+    // The scene's multi-slot button: InitButtons puts it back before it swaps in the breed's special.
+    private PowerupButton multiButton;
+
     private float specialOffset;
     private float specialOffsetTarget;
 
@@ -77,6 +80,9 @@ public class PowerupHudMenu : MenuBase
     public void InitButtons()
     {
         float offset = 2.2f;
+        int multiSlot = (int)ButtonBase.BUTTONS.POWERUP_MULTI - (int)ButtonBase.powerupStartEnum;
+        if (multiButton == null) multiButton = pbuttonArray[multiSlot];
+        pbuttonArray[multiSlot] = multiButton;
         for (int i = 0; i < pbuttonArray.Length; i++)
         {
             // Type is slot + powerupStartEnum, so the slot order must match the enum order.

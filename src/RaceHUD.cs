@@ -59,11 +59,11 @@ public class RaceHUD : RaceHUDBase
             }
 
             posOffset = transform.position;
-        }
 
-        if (GameController.staticGC.takeScreenShots)
-        {
-            posOffset.z += 10.0f;            
+            if (GameController.staticGC.takeScreenShots)
+            {
+                posOffset.z += 10.0f;            
+            }
         }
 
         

@@ -129,7 +129,8 @@ public class ResumeMenuAds : ResumeMenu
 		base.Update ();
 		
 		float oldState = currentStateTime;
-		float timeinc = 0.02f;
+		// Unscaled: the game under this menu is paused with a time scale of 0.
+		float timeinc = Time.unscaledDeltaTime;
 		currentStateTime += timeinc;
 		switch (currentState) {
 		

@@ -84,7 +84,8 @@ public class RoseMagnet : MonoBehaviour
 					if (target != Vector2.zero) {
 						target.Normalize ();
 
-						artMagnet.transform.eulerAngles = new Vector3 (0, 0, Vector2.Angle (left, target));
+						// Signed, so a rose below points the art down.
+						artMagnet.transform.eulerAngles = new Vector3 (0, 0, target.y < 0 ? -Vector2.Angle (left, target) : Vector2.Angle (left, target));
 						Vector3 newPos = new Vector3 (magnetDist * target.x, magnetDist * target.y, 0);
 						artMagnet.transform.position = newPos + transform.position;
 					}

@@ -427,7 +427,11 @@ public static class SaveLoadObj
     private static string saveFileName = "/kdperySaveFile.kdd";
     public static GameSave savedGame = new GameSave(); // actual saved game
 
-    public static void Save()
+    /// <summary>
+    /// Returns false when the save could not be written; the progress in memory stays for the
+    /// next save.
+    /// </summary>
+    public static bool Save()
     {
         try
         {
@@ -436,34 +440,34 @@ public static class SaveLoadObj
                 Debug.Log(" SaveLoadObj. Save " + Application.persistentDataPath + saveFileName);
             }
 
-            // File.Create truncates any existing save before writing the new data.
+            // File.Create truncates any existing save before writing the new data. The writer
+            // closes the file on a failure too.
             FileStream file = File.Create(Application.persistentDataPath + saveFileName);
-            StreamWriter sw = new StreamWriter(file);
-
-            if (GameController.DebugLog)
+            using (StreamWriter sw = new StreamWriter(file))
             {
-                Debug.Log(" SaveLoadObj. current version " + currentVersion);
+                if (GameController.DebugLog)
+                {
+                    Debug.Log(" SaveLoadObj. current version " + currentVersion);
+                }
+                // The version line comes first; Load reads it before anything else to choose the
+                // layout.
+                sw.WriteLine(currentVersion);
+                savedGame.Save(sw);
             }
-            // The version line comes first; Load reads it before anything else to choose the
-            // layout.
-            sw.WriteLine(currentVersion);
-            savedGame.Save(sw);
 
-            sw.Close();
             if (GameController.DebugLog)
             {
                 Debug.Log(" SaveLoadObj. >>>>>>>>>>>>>>>>>>> SAVE COMPLETE ");
             }
+            return true;
         }
         catch (System.Exception e) // more risky
         {
             if (GameController.DebugLog)
             {
-                Debug.Log(" SaveLoadObj. Save problem, exception " + e.Message + " DELETE attempt");
+                Debug.Log(" SaveLoadObj. Save problem, exception " + e.Message);
             }
-            // Any exception while saving deletes the whole save file and resets progress in
-            // memory.
-            Delete();
+            return false;
         }
     } // end Save
 
@@ -474,9 +478,9 @@ public static class SaveLoadObj
     public static float ReadFloat(StreamReader srdr)
     {
         string tempString = srdr.ReadLine();
-        // float.Parse uses the current culture, so the text must match what WriteLine produced on
-        // the same device.
-        return float.Parse(tempString);
+        // WriteLine writes floats in the device's culture, with a point or a comma, and the
+        // language may have changed since: either one reads as the decimal separator.
+        return float.Parse(tempString.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
     }
     public static bool ReadBool(StreamReader srdr)
     {
@@ -510,18 +514,18 @@ public static bool Load()
             if (File.Exists(Application.persistentDataPath + saveFileName))
             {
                 FileStream file = File.Open(Application.persistentDataPath + saveFileName, FileMode.Open);
-                StreamReader srdr = new StreamReader(file);
-
-                // Read as an int, so a version line such as "26.5" throws and the save is deleted.
-                loadedVersion = ReadInt(srdr);
-                if (GameController.DebugLog)
+                using (StreamReader srdr = new StreamReader(file))
                 {
-                    Debug.Log(" SaveLoadObj. Load version " + loadedVersion + " cur v " + currentVersion);
+                    // Read as an int, so a version line such as "26.5" throws and the save is deleted.
+                    loadedVersion = ReadInt(srdr);
+                    if (GameController.DebugLog)
+                    {
+                        Debug.Log(" SaveLoadObj. Load version " + loadedVersion + " cur v " + currentVersion);
+                    }
+                    // Fields load straight into the shared savedGame, so a failure partway leaves it
+                    // partly filled until Delete replaces it.
+                    savedGame.Load(srdr);
                 }
-                // Fields load straight into the shared savedGame, so a failure partway leaves it
-                // partly filled until Delete replaces it.
-                savedGame.Load(srdr);
-                srdr.Close();
 
                 if (GameController.DebugLog)
                 {

@@ -38,14 +38,13 @@ public class SecondsTimeText : MonoBehaviour
 
         float tempSecTimer = drawTime * 100;
 
-        // Strict greater-than leaves an exact boundary in the lower unit: 60.00 s shows as
-        // 00:59:100, since the hundredths field then reads 100.
-        while (tempSecTimer > 60 * 100)
+        // An exact boundary rolls over: 60.00 s shows as 01:00:00.
+        while (tempSecTimer >= 60 * 100)
         {
             tempSecTimer -= 60 * 100;
             tempMinutes += 1;
         }
-        while (tempSecTimer > 100)
+        while (tempSecTimer >= 100)
         {
             tempSecTimer -= 100;
             tempSeconds += 1;

@@ -381,8 +381,8 @@ public class SingleEndMenu : MenuBase
 
 	private void CheckHorseButtonShine()
 	{
-		// The horses button shines only when the gold roses strictly exceed the lowest breed cost.
-		if (GameController.staticGC.GetGoldRoseCountTotal() > this.breedsMenu.FindLowestCost())
+		// The horses button shines when the gold roses equal or exceed the lowest breed cost.
+		if (GameController.staticGC.GetGoldRoseCountTotal() >= this.breedsMenu.FindLowestCost())
 		{
 			this.horsesButton.TurnOnShine();
 		}
@@ -461,8 +461,7 @@ public class SingleEndMenu : MenuBase
 		this.silkFronts[silkIndex] = (UnityEngine.Object.Instantiate(PickerMenu.GetSilkFrontObject(playerNum), this.silkBacks[silkIndex].transform.position + new Vector3(0f, 0f, -0.01f), Quaternion.identity) as GameObject);
 		this.silkFronts[silkIndex].gameObject.GetComponent<Renderer>().material.color = PickerMenu.GetSilkFrontColor(playerNum);
 		this.silkFronts[silkIndex].transform.localScale = this.silkBacks[silkIndex].transform.localScale;
-		// The new front is left inactive here.
-		this.silkFronts[silkIndex].gameObject.SetActive(false);
+		this.silkFronts[silkIndex].gameObject.SetActive(true);
 		this.silkFronts[silkIndex].gameObject.transform.parent = this.silkBacks[silkIndex].gameObject.transform.parent;
 	}
 

@@ -29,8 +29,8 @@ public class SlideHorseGroup : MonoBehaviour
 	{
 		if ( mouseDown )
 		{
-			// Mouse delta is in screen pixels, unlike the touch path, which uses world units.
-			deltaTouchPos = new Vector2(Input.mousePosition.x, Input.mousePosition.y)-lastTouchPos;
+			// Mouse delta is measured in world units, as on the touch path.
+			deltaTouchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition) - Camera.main.ScreenToWorldPoint(lastTouchPos);
 			lastTouchPos = Input.mousePosition;
 		}
 		else if ( touchingDown )
@@ -83,6 +83,7 @@ public class SlideHorseGroup : MonoBehaviour
 	{
 		// Mouse input only on desktop and editor platforms; devices use the touch handlers.
 		if (Application.platform == RuntimePlatform.OSXEditor || 
+			Application.platform == RuntimePlatform.OSXPlayer || 
 			Application.platform == RuntimePlatform.LinuxPlayer || 
 			Application.platform == RuntimePlatform.WindowsEditor ||
 			Application.platform == RuntimePlatform.WindowsPlayer)
@@ -101,6 +102,7 @@ public class SlideHorseGroup : MonoBehaviour
 	public virtual void OnMouseUp()
 	{
 		if (Application.platform == RuntimePlatform.OSXEditor || 
+			Application.platform == RuntimePlatform.OSXPlayer || 
 			Application.platform == RuntimePlatform.LinuxPlayer || 
 			Application.platform == RuntimePlatform.WindowsEditor ||
 			Application.platform == RuntimePlatform.WindowsPlayer)

@@ -176,6 +176,11 @@ public class SmashHammer : MonoBehaviour
 				hammerDist = Mathf.Lerp(hammerDist, hammerDistMax, 0.05f);
 				SwingUpdate();
 				
+				// SwingUpdate has turned the hammer off when its player is gone.
+				if (currentState == STATES.OFF)
+				{
+					break;
+				}
 				if (currentStateTimer > HorsePlayer.smashPowerTime )
 				{
 					SetState( STATES.TURNING_OFF );

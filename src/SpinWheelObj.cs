@@ -725,7 +725,8 @@ public class SpinWheelObj : MonoBehaviour
 
 				float spinAngle = FindVecAngle( lastRealTouchVec ); 
 
-				float angleDiff = touchAngle - spinAngle;
+				// The shortest turn, so a drag across the +180/-180 wrap on the left stays small.
+				float angleDiff = Mathf.DeltaAngle( spinAngle, touchAngle );
 
 				// While dragging, the wheel is kinematic and turned by hand by the change in touch
 				// angle, so physics does not fight the finger.
@@ -735,7 +736,7 @@ public class SpinWheelObj : MonoBehaviour
 
 				lastRealTouchVec = touchVec;
 
-				if( touchAngle < spinAngle )
+				if( angleDiff < 0f )
 					spinDir = -1f;
 				else
 					spinDir = 1f;
@@ -861,6 +862,7 @@ public class SpinWheelObj : MonoBehaviour
 		// Mouse input is only used on desktop and in the editor, so touch devices do not get the
 		// emulated mouse events on top of touch.
 		if( Application.platform == RuntimePlatform.OSXEditor ||
+			Application.platform == RuntimePlatform.OSXPlayer ||
 			Application.platform == RuntimePlatform.LinuxPlayer ||
 			Application.platform == RuntimePlatform.WindowsEditor ||
 			Application.platform == RuntimePlatform.WindowsPlayer )
@@ -886,6 +888,7 @@ public class SpinWheelObj : MonoBehaviour
 	public virtual void OnMouseUp()
 	{
 		if( Application.platform == RuntimePlatform.OSXEditor ||
+			Application.platform == RuntimePlatform.OSXPlayer ||
 			Application.platform == RuntimePlatform.LinuxPlayer ||
 			Application.platform == RuntimePlatform.WindowsEditor ||
 			Application.platform == RuntimePlatform.WindowsPlayer )

@@ -71,10 +71,9 @@ public class TeapotObj : SpawnObjBase {
 		
 		//set rotation timer to group index positions in circle
 		float adjustedGC = groupCount + 0.001f;
-		// The spacing is the circumference over the count, times 0.25, added to the timer. For
-		// example, with radius 3 and 4 pots, the step is about 18.85/4*0.25, roughly 1.18 radians
-		// apart. The extra 0.001 keeps a zero count from dividing by zero.
-		float rotDiff = distance1 / adjustedGC * 0.25f;
+		// The spacing is a full turn over the count, whatever the radius: 4 pots sit about 1.57
+		// radians apart. The extra 0.001 keeps a zero count from dividing by zero.
+		float rotDiff = (2 * Mathf.PI) / adjustedGC;
 		rotationTimer = groupIndex * rotDiff;
 		//spin direction
 		transform.localScale = new Vector3(spinDir>0?1:-1,1,1);

@@ -94,7 +94,7 @@ public class TrashButton : ButtonBase {
 	}
 
 	public virtual void OnMouseUp () {
-		SetState(STATE.BUTTON_UP);
+		SetState(STATE.WAIT);
 	}
 	
 	public virtual void OnTouchUp () {

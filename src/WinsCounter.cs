@@ -85,9 +85,15 @@ public class WinsCounter : MonoBehaviour {
 	}
 	
 	public void AddRose() {
+		// Past roseCountShowText wins the icon with its count shows instead.
+		if (roseCount >= roseCountShowText) {
+			SetWinCount(roseCount + 1);
+			return;
+		}
 		if (roseCount < roseList.Length) {
 			roseList[roseCount] = Instantiate(roseObjCopy, transform.position, Quaternion.identity) as GameObject;
 			roseList[roseCount].transform.localPosition = this.transform.position + new Vector3(roseMoveWidth*roseCount, 0f, 0f);
+			roseList[roseCount].transform.parent = gameObject.transform;
 			roseList[roseCount].SetActive(true);
 		}
 		roseCount++;

@@ -271,10 +271,8 @@ public class YippyDog : SpawnObjBase {
 					diffR2 = restLenNeck[iRest];
 					Vector3 restDeg = new Vector3(diffR2, 0f, 0f);
 					Vector3 deg = Quaternion.Euler(0f, 0f, this.transform.eulerAngles.z) * restDeg;
+					// The snap vector is already rest length long.
 					diffRest = deg;
-					// The snap vector is already rest length long, and this scales it by rest
-					// length again. With a rest length of 0.2, the snapped segment is 0.04 long.
-					diffRest *= restLenNeck[iRest];
 					snap = true;
 					posNeck[iRest + 1] = posNeck[iRest] + diffRest;
 					oldPosNeck[iRest + 1] = posNeck[iRest + 1];
