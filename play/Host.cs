@@ -98,7 +98,7 @@ public class Host
 	static readonly Dictionary<string, string[]> sceneButtons = new Dictionary<string, string[]> {
 		{ "MainMenu", new[] { "buttonsGroup/partyButton=PARTY", "buttonsGroup/statsButton>StatsMenu", "buttonsGroup/creditsButton>CreditsMenu",
 			"buttonsGroup/redeemButton>RedeemMenu", "buttonsGroup/roseShopButton>RoseShopMenu" } },
-		{ "DisableGesturesMenu", new[] { "nextButton=NEXT", "settingsButton=DISABLE_M_TOUCH" } },
+		{ "DisableGesturesMenu", new[] { "nextButton=NEXT" } },
 		{ "WinnersMenu", new[] { "buttonGroup/customizeButton=CUSTOMIZE", "buttonGroup/mainMenuButton^mainMenu" } },
 		{ "SingleEndMenu", new[] { "buttonGroup/mainMenuButton^mainMenu" } }, { "SingleNextPlayMenu", new[] { "buttonGroup/mainMenuButton^mainMenu" } },
 		{ "ResumeMenu", new[] { "giveUpButton=NEXT_MENU" } }, { "ResumeMenuAds", new[] { "giveUpButton=NEXT_MENU" } },

@@ -32,6 +32,17 @@ public class Game
 
 	public string Screen() => host.Screen();
 
+	/// <summary>Runs the commands and returns what the game printed meanwhile (Application.OpenURL prints the address).</summary>
+	public string Printed(params string[] lines)
+	{
+		StringWriter o = new StringWriter();
+		TextWriter was = Console.Out;
+		Console.SetOut(o);
+		try { Run(lines); }
+		finally { Console.SetOut(was); }
+		return o.ToString();
+	}
+
 	public string SaveFile => Path.Combine(saveDir, "kdperySaveFile.kdd");
 
 	/// <summary>Presses the main menu's button and goes on through the first-time pages.</summary>

@@ -194,6 +194,8 @@ public class PartyTests
 		g.Run("press PLAY", "wait 0.2");
 		Assert.Contains("menu PartyPayMenu: WATCH_VIDEO", g.Screen());
 		Assert.DoesNotContain("countdownText", g.Screen());
+		g.host.Find("PartyPayMenu.hourTextGroup").GetComponent<HourTextGroup>().UpdateTimeDifference(60); // a whole minute to wait reads 0:01:00
+		Assert.Matches("hourTextGroup/textMinutes: 01\n(.*\n)*.*hourTextGroup/textSeconds: 00", g.Screen());
 		d.nextFreeRaceTime = SaveLoadObj.FindTime();
 		g.Run("wait 1.2");
 		Assert.Contains("menu PartyPayMenu: PLAY", g.Screen()); // the video offer and the wait go with their group

@@ -91,6 +91,41 @@ public class RaceTests
 		Assert.Equal(1, GC.GetRedRoseCountTotal());
 	}
 
+	// A breed's special power (the donkey's UP) cools down in its own 6 seconds in the next race too, not in the multi slot's.
+	[Fact]
+	public void SpecialPowerKeepsItsCooldownInTheNextRace()
+	{
+		Game g = new Game();
+		SaveLoadObj.savedGame.horses[0].breedType = 1;
+		g.StartSingleRace();
+		Catch(g);
+		TipToHub(g);
+		g.Run("press PLAY", "wait 0.5");
+		Assert.True(GC.RaceRunning());
+		GC.AddRedRoseCollect(60);
+		g.Run("wait 0.1", "press POWERUP_UP");
+		int red = GC.GetRedRoseCountTotal();
+		g.Run("wait 6.5", "press POWERUP_UP");
+		Assert.True(GC.GetRedRoseCountTotal() < red, "bank " + red + " -> " + GC.GetRedRoseCountTotal());
+	}
+
+	// The tiny horse's (breed 3) hoof taps turn it less only while the power lasts; then a tap turns it as before.
+	[Fact]
+	public void SteeringComesBackAfterTheTinyPower()
+	{
+		Game g = new Game();
+		SaveLoadObj.savedGame.horses[0].breedType = 3;
+		g.StartSingleRace();
+		Rigidbody2D body = GC.GetCurrentPlayer().GetComponent<Rigidbody2D>();
+		float Turn() { g.Run("wait 1"); float spin = body.angularVelocity; g.Run("key Z 0.02"); return body.angularVelocity - spin; }
+		float before = Turn();
+		GC.AddRedRoseCollect(60);
+		g.Run("press POWERUP_TINY");
+		g.Gallop(HorsePlayer.tinyPowerTime + 1);
+		float after = Turn();
+		Assert.True(System.Math.Abs(after) > System.Math.Abs(before) * 0.5f, "turn " + before + " -> " + after);
+	}
+
 	// ---- J12b ----
 
 	[Fact]
@@ -189,6 +224,7 @@ public class RaceTests
 		Assert.Contains("SingleEndMenu/raceDistCopy/" + run, g.Screen());
 		Assert.Contains("SingleEndMenu/raceDistBest/" + run, g.Screen());
 		Assert.True(GC.singleEndMenu.newBestTextMesh.gameObject.activeInHierarchy);
+		Assert.Contains("silk SingleEndMenu/silkFrontObjs", g.Screen()); // the runner's silk front beside its back
 		Assert.DoesNotContain("NEXT[", g.Screen()); // the offers come first
 		g.Run("wait 2.5", "press NEXT");
 		Assert.Contains("menu SingleNextPlayMenu", g.Screen());
