@@ -311,4 +311,24 @@ public class RaceTests
 		g.Run("wait 0.1");
 		Assert.True(body.velocity.x < vx - 0.03f, "pushed left: " + vx + " -> " + body.velocity.x);
 	}
+
+	// Track objects: a ring of four teapots made the way RaceTrackSingle.MakeTeapots makes one, radius 3: they orbit evenly spread, a quarter turn apart.
+	[Fact]
+	public void TeapotRingOfFourIsEvenlySpread()
+	{
+		Game g = new Game();
+		g.StartSingleRace();
+		ObjSpawner spawner = GC.raceTrackSingle.teapotSpawner;
+		Vector3 centre = GC.GetCurrentPlayer().transform.position + new Vector3(0f, 10f, 0f); // ahead of the horse
+		TeapotObj[] pots = new TeapotObj[4];
+		for (int i = 0; i < 4; i++)
+		{
+			pots[i] = (TeapotObj)spawner.MakeObj(centre, spawner.RemoveOldObjs(15f));
+			pots[i].rotationStartPos = centre;
+			pots[i].SetGroupInfo(i, 4, 3f, 1);
+		}
+		g.Run("wait 0.1");
+		for (int i = 0; i < 4; i++)
+			Assert.Equal(3f * Mathf.Sqrt(2f), Vector2.Distance(pots[i].transform.position, pots[(i + 1) % 4].transform.position), 1); // each neighbour pair, 4.24 apart
+	}
 }

@@ -76,6 +76,27 @@ public class RewardsTests
 		Assert.True(SingleNextPlayMenu.spinWheelMessageDone); // opening the wheel retires the hub's wheel prompt, saved
 	}
 
+	// J24: dragging the wheel with the mouse down its left side, letting go just past the point left of its centre (where the angle wraps from +180 to -180): it spins on the way the drag went, counter-clockwise.
+	[Fact]
+	public void SpinWheelDragDownLeftSide()
+	{
+		Game g = AfterRun();
+		GC.AddRedRoseCollect(20);
+		g.Run("press NEXT", "wait 1", "open SpinWheelMenu", "wait 0.5");
+		GameObject wheel = g.host.Find("SpinWheelMenu.spinWheelObj");
+		Vector3 c = wheel.transform.position;
+		Vector3 At(float deg) => Camera.main.WorldToScreenPoint(c + 2f * new Vector3(Mathf.Cos(deg * Mathf.Deg2Rad), Mathf.Sin(deg * Mathf.Deg2Rad), 0f));
+		Input.mousePosition = At(150f);
+		EngineHost.SendMessageTo(wheel, "OnMouseDown");
+		g.Run("wait 0.02");
+		for (float a = 160f; a <= 190f; a += 10f) { Input.mousePosition = At(a); g.Run("wait 0.02"); } // above-left to below-left
+		EngineHost.SendMessageTo(wheel, "OnMouseUp");
+		float z = wheel.transform.eulerAngles.z, turned = 0f;
+		for (int i = 0; i < 10; i++) { g.Run("wait 0.02"); turned += Mathf.DeltaAngle(z, wheel.transform.eulerAngles.z); z = wheel.transform.eulerAngles.z; }
+		Assert.Equal(15, GC.GetRedRoseCountTotal()); // the spin was paid for
+		Assert.InRange(turned, 20f, 120f); // counter-clockwise at a spin's pace, about 75 degrees in 0.2 s
+	}
+
 	static int FreePort()
 	{
 		var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
