@@ -120,7 +120,7 @@ public class RaceTests
 		float Turn() { g.Run("wait 1"); float spin = body.angularVelocity; g.Run("key Z 0.02"); return body.angularVelocity - spin; }
 		float before = Turn();
 		GC.AddRedRoseCollect(60);
-		g.Run("press POWERUP_TINY");
+		g.Run("wait 0.1", "press POWERUP_TINY");
 		g.Gallop(HorsePlayer.tinyPowerTime + 1);
 		float after = Turn();
 		Assert.True(System.Math.Abs(after) > System.Math.Abs(before) * 0.5f, "turn " + before + " -> " + after);
