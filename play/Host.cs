@@ -97,7 +97,8 @@ public class Host
 	// or "group/name^field" (a MenuButton to the menu in the menu's field).
 	static readonly Dictionary<string, string[]> sceneButtons = new Dictionary<string, string[]> {
 		{ "MainMenu", new[] { "buttonsGroup/partyButton=PARTY", "buttonsGroup/statsButton>StatsMenu", "buttonsGroup/creditsButton>CreditsMenu",
-			"buttonsGroup/redeemButton>RedeemMenu", "buttonsGroup/roseShopButton>RoseShopMenu" } },
+			"buttonsGroup/redeemButton>RedeemMenu", "buttonsGroup/roseShopButton>RoseShopMenu",
+			"buttonsGroupPC/playButtonPC=PLAY", "buttonsGroupPC/partyButtonPC=PARTY" } }, // the desktop players' (Windows, Mac) set
 		{ "DisableGesturesMenu", new[] { "nextButton=NEXT" } },
 		{ "WinnersMenu", new[] { "buttonGroup/customizeButton=CUSTOMIZE", "buttonGroup/mainMenuButton^mainMenu" } },
 		{ "SingleEndMenu", new[] { "buttonGroup/mainMenuButton^mainMenu" } }, { "SingleNextPlayMenu", new[] { "buttonGroup/mainMenuButton^mainMenu" } },
