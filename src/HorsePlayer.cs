@@ -492,7 +492,7 @@ public class HorsePlayer : MonoBehaviour {
 
         itemState = STATE_ITEM.CARROT;
 
-        CarrotAttractor carrotAttractorObj = (CarrotAttractor) Instantiate(GameController.staticGC.carrotAttractorCopy,
+        CarrotAttractor carrotAttractorObj = Instantiate(GameController.staticGC.carrotAttractorCopy,
                                                                         transform.position, Quaternion.identity);
         carrotAttractorObj.gameObject.SetActive(true);
         carrotAttractorObj.transform.parent = transform;
@@ -507,7 +507,7 @@ public class HorsePlayer : MonoBehaviour {
         itemState = STATE_ITEM.BOXING_GLOVE;
 
         BoxingGloveActive boxingGloveActive =
-            (BoxingGloveActive) Instantiate(GameController.staticGC.boxingGloveActiveCopy, transform.position, Quaternion.identity);
+            Instantiate(GameController.staticGC.boxingGloveActiveCopy, transform.position, Quaternion.identity);
         boxingGloveActive.gameObject.SetActive(true);
 
         GameController.staticGC.PlayRandomAudioClip(GameController.staticGC.audioRedRoseGet);
@@ -625,7 +625,7 @@ public class HorsePlayer : MonoBehaviour {
     /// </summary>
     private float GetStamina_T_value() {
 
-        return (float)staminaIndex/(float)(staminaMax - 1);
+        return (float)staminaIndex/(staminaMax - 1);
     }
 
     /// <summary>
@@ -677,7 +677,7 @@ public class HorsePlayer : MonoBehaviour {
 
             if (GameController.staticGC.singlePlayer) {
                 if (roseMagnet == null) {
-                    roseMagnet = (RoseMagnet) Instantiate( GameController.staticGC.roseMagnetCopy, transform.position, Quaternion.identity);
+                    roseMagnet = Instantiate( GameController.staticGC.roseMagnetCopy, transform.position, Quaternion.identity);
                     roseMagnet.gameObject.SetActive(true);
                     roseMagnet.transform.parent = transform;
                 }
@@ -827,7 +827,7 @@ public class HorsePlayer : MonoBehaviour {
             Destroy( laserNoseObj.gameObject );
         }
 
-        laserNoseObj = (LaserNose)Instantiate( GameController.staticGC.laserNoseCopy, transform.position, Quaternion.identity);
+        laserNoseObj = Instantiate( GameController.staticGC.laserNoseCopy, transform.position, Quaternion.identity);
         laserNoseObj.ownerHorse = this;
         laserNoseObj.StartGameplay();
     }
@@ -920,11 +920,11 @@ public class HorsePlayer : MonoBehaviour {
         Vector3 newEnvXcomponent = Quaternion.Euler(0, 0, transform.eulerAngles.z) * staticSpawnPos;
         chompTeethSpawnPos = transform.position + newEnvXcomponent;
 
-        ChompTeethObj chompObj = (ChompTeethObj) Instantiate( GameController.staticGC.chompTeethCopy, transform.position, Quaternion.identity);
+        ChompTeethObj chompObj = Instantiate( GameController.staticGC.chompTeethCopy, transform.position, Quaternion.identity);
 
         chompTeethSpawnPos = transform.position;
 
-        chompObj = (ChompTeethObj) Instantiate( GameController.staticGC.chompTeethCopy, transform.position, Quaternion.identity);
+        chompObj = Instantiate( GameController.staticGC.chompTeethCopy, transform.position, Quaternion.identity);
     }
 
     public void GetDreidelPower() {
@@ -935,7 +935,7 @@ public class HorsePlayer : MonoBehaviour {
         Vector3 newEnvXcomponent = Quaternion.Euler(0, 0, transform.eulerAngles.z) * staticSpawnPos;
         dreidelSpawnPos = transform.position + newEnvXcomponent;
 
-        DreidelObj dreidelObjCopy = (DreidelObj) Instantiate( GameController.staticGC.dreidelCopy, transform.position, Quaternion.identity);
+        DreidelObj dreidelObjCopy = Instantiate( GameController.staticGC.dreidelCopy, transform.position, Quaternion.identity);
         dreidelObjCopy.ownerHorse = this;
         dreidelObjCopy.StartSounds();
     }
@@ -1747,7 +1747,7 @@ public class HorsePlayer : MonoBehaviour {
 
                     Vector3 stompPos = transform.position;
 
-                    BearClawObj bearClawObj = (BearClawObj)Instantiate( GameController.staticGC.bearClawCopy, transform.position, Quaternion.identity);
+                    BearClawObj bearClawObj = Instantiate( GameController.staticGC.bearClawCopy, transform.position, Quaternion.identity);
                     GameController.staticGC.PlayAudioClip(GameController.staticGC.audioBearClaw);
                     bearClawObj.ownerHorse = this;
                     bearClawObj.SetClaw(powerBoolFlip);
@@ -2087,7 +2087,7 @@ public class HorsePlayer : MonoBehaviour {
             rigid2D.AddRelativeForce(forceToMake);
         } else {
 
-            HorsePlayer horsePlayerCollider = (coll.collider.GetComponent<Collider2D>().gameObject.GetComponent<HorsePlayer>() as HorsePlayer);
+            HorsePlayer horsePlayerCollider = coll.collider.GetComponent<Collider2D>().gameObject.GetComponent<HorsePlayer>();
 
             float horseBumpModMax = bumpSpeedModMax;
 
@@ -2137,7 +2137,7 @@ public class HorsePlayer : MonoBehaviour {
         // A spawned object is smashed, and the method returns before bumpTimer is set, so hitting
         // objects does not block the forward push.
         if (coll.collider != null) {
-            SpawnObjBase hitSpawnObj = (coll.collider.GetComponent<Collider2D>().gameObject.GetComponent<SpawnObjBase>() as SpawnObjBase);
+            SpawnObjBase hitSpawnObj = coll.collider.GetComponent<Collider2D>().gameObject.GetComponent<SpawnObjBase>();
             if (hitSpawnObj != null) {
                 hitSpawnObj.Smashed(gameObject, gameObject);
                 return;
@@ -2158,7 +2158,7 @@ public class HorsePlayer : MonoBehaviour {
 
             float rotateModSet = 8.0f;
 
-            HorsePlayer horsePlayerCollider = (coll.collider.GetComponent<Collider2D>().gameObject.GetComponent<HorsePlayer>() as HorsePlayer);
+            HorsePlayer horsePlayerCollider = coll.collider.GetComponent<Collider2D>().gameObject.GetComponent<HorsePlayer>();
 
             if (horsePlayerCollider != null) {
                 rotateModSet = 8.0f;
@@ -2181,7 +2181,7 @@ public class HorsePlayer : MonoBehaviour {
 
             if (coll.collider != null) {
 
-                SpawnObjBase hitSpawnObj = (coll.collider.GetComponent<Collider2D>().gameObject.GetComponent<SpawnObjBase>() as SpawnObjBase);
+                SpawnObjBase hitSpawnObj = coll.collider.GetComponent<Collider2D>().gameObject.GetComponent<SpawnObjBase>();
 
                 if (hitSpawnObj != null) {
                     hitPushMod *= hitSpawnObj.bumpPushMod;
@@ -2281,14 +2281,14 @@ public class HorsePlayer : MonoBehaviour {
         // add an upward force of 200.
         if (coll.collider != null) {
 
-            SpawnObjBase hitSpawnObj = (coll.collider.GetComponent<Collider2D>().gameObject.GetComponent<SpawnObjBase>() as SpawnObjBase);
+            SpawnObjBase hitSpawnObj = coll.collider.GetComponent<Collider2D>().gameObject.GetComponent<SpawnObjBase>();
 
             if (hitSpawnObj != null) {
                 hitSpawnObj.Smashed(gameObject, gameObject);
                 return;
             }
 
-            RoadBumper roadBumperSpawnObj = (coll.collider.GetComponent<Collider2D>().gameObject.GetComponent<RoadBumper>() as RoadBumper);
+            RoadBumper roadBumperSpawnObj = coll.collider.GetComponent<Collider2D>().gameObject.GetComponent<RoadBumper>();
             if (roadBumperSpawnObj != null) {
 
                 GameController.staticGC.PlayHorseBumpedOtherSound(soundType);
@@ -2321,7 +2321,7 @@ public class HorsePlayer : MonoBehaviour {
             return;
         }
 
-        FrozenLake frozenLakeObj = (other.GetComponent<FrozenLake>() as FrozenLake);
+        FrozenLake frozenLakeObj = other.GetComponent<FrozenLake>();
 
         if (frozenLakeObj != null && flyingPowerLifetime <= 0) {
             StartTouchedIce();
@@ -2334,7 +2334,7 @@ public class HorsePlayer : MonoBehaviour {
             return;
         }
 
-        BarrelObj barrelObjCollider = (other.GetComponent<BarrelObj>() as BarrelObj);
+        BarrelObj barrelObjCollider = other.GetComponent<BarrelObj>();
         
         // A boosting runner on the ground smashes barrels instead of touching them.
         if (boostActiveTime > 0 && barrelObjCollider != null && flyingPowerLifetime <= 0) {
@@ -2342,14 +2342,14 @@ public class HorsePlayer : MonoBehaviour {
             return;
         }
 
-        GlueObj glueObjCollider = (other.GetComponent<GlueObj>() as GlueObj);
+        GlueObj glueObjCollider = other.GetComponent<GlueObj>();
 
         // Glue that is frozen by ice does not stick.
         if (glueObjCollider != null && !glueObjCollider.IsIcedFrozen() && flyingPowerLifetime <= 0) {
             StartTouchedGlue();
         }
 
-        FrozenLake frozenLakeObj = (other.GetComponent<FrozenLake>() as FrozenLake);
+        FrozenLake frozenLakeObj = other.GetComponent<FrozenLake>();
 
         if (frozenLakeObj != null && flyingPowerLifetime <= 0) {
             StartTouchedIce();
@@ -2409,7 +2409,7 @@ public class HorsePlayer : MonoBehaviour {
 
             RaceCheckpoint fakeFinishTouch = null; 
 
-            RaceCheckpoint raceCheckpointS = (other.GetComponent<RaceCheckpoint>() as RaceCheckpoint);
+            RaceCheckpoint raceCheckpointS = other.GetComponent<RaceCheckpoint>();
             if (raceCheckpointS != null && raceCheckpointS.isFinish) {
 
                 fakeFinishTouch = raceCheckpointS;

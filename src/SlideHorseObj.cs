@@ -22,7 +22,7 @@ public class SlideHorseObj : MonoBehaviour
 		Vector3 newpos = transform.position + new Vector3(0,0,-1);
 
 		
-		horseArt = Instantiate(GameController.staticGC.horsePlayerCopy[newIndex], newpos, Quaternion.identity) as HorsePlayer;
+		horseArt = Instantiate(GameController.staticGC.horsePlayerCopy[newIndex], newpos, Quaternion.identity);
 		horseArt.transform.parent = transform;
 		horseArt.SetPlayerNum(0);
 		// Tiny collider so the display horse does not trigger race collisions.

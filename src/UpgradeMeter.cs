@@ -32,7 +32,7 @@ public class UpgradeMeter : MonoBehaviour {
 			initted = true;
 			hoofArtList[0] = hoofCopyObj;
 			for (int i = 1; i < hoofArtList.Length; i++) {
-				hoofArtList[i] = Instantiate(hoofCopyObj,hoofCopyObj.transform.position,Quaternion.identity) as GameObject;
+				hoofArtList[i] = Instantiate(hoofCopyObj,hoofCopyObj.transform.position,Quaternion.identity);
 				hoofArtList[i].transform.parent = transform;
 				// Each copy sits 1.1 hoof-widths right of the previous one, leaving a 10% gap.
 				Vector3 pos = hoofCopyObj.transform.position+new Vector3(i*(hoofCopyObj.transform.localScale.x*1.1f),0,0);
