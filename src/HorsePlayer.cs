@@ -568,21 +568,21 @@ public class HorsePlayer : MonoBehaviour {
 
         // spinUpgradeLerp is the upgrade fraction minus the stamina fraction, floored at 0. It
         // later blends the bump spin multiplier from high toward low.
-        spinUpgradeLerp = ((float)GameController.upgradeAmounts[3])/UpgradeMeter.upgradeMax - GetStamina_T_value();
+        spinUpgradeLerp = ((float)GameController.upgradeAmounts[(int)GameController.UPGRADE_POW.SPIN_DAMPING])/UpgradeMeter.upgradeMax - GetStamina_T_value();
 
         if (spinUpgradeLerp < 0) {
 
             spinUpgradeLerp = 0;
         }
 
-        float intendedMax = angularDragStart + angularDragUpgrade * GameController.upgradeAmounts[3];
+        float intendedMax = angularDragStart + angularDragUpgrade * GameController.upgradeAmounts[(int)GameController.UPGRADE_POW.SPIN_DAMPING];
 
         float angularDragSet = Mathf.Lerp(angularDragMin, intendedMax, 1.0f - GetStamina_T_value());
 
         rigid2D.angularDrag = angularDragSet;
 
         if (GameController.DebugLog) {
-            Debug.Log( " rigid2D.angularDrag " + rigid2D.angularDrag + " upgrade index " + GameController.upgradeAmounts[3] + " stamina T " + GetStamina_T_value() );
+            Debug.Log( " rigid2D.angularDrag " + rigid2D.angularDrag + " upgrade index " + GameController.upgradeAmounts[(int)GameController.UPGRADE_POW.SPIN_DAMPING] + " stamina T " + GetStamina_T_value() );
         }
     }
 
@@ -597,7 +597,7 @@ public class HorsePlayer : MonoBehaviour {
     /// </summary>
     private void SetNewStaminaValues() {
 
-        float intendedMax = upgradeBumpStart - upgradeBumpUpgrade * GameController.upgradeAmounts[4];
+        float intendedMax = upgradeBumpStart - upgradeBumpUpgrade * GameController.upgradeAmounts[(int)GameController.UPGRADE_POW.BUMP_DAMPING];
 
         float upgradeBumpTarget = Mathf.Lerp(bumpMax, intendedMax, 1.0f - GetStamina_T_value());
         upgradeBump = upgradeBumpTarget;
@@ -663,13 +663,13 @@ public class HorsePlayer : MonoBehaviour {
             SetNextStaminaDist();
 
             // Example: upgrade 5 makes the creeper move at 3.5 - 0.5 = 3.0.
-            GameController.staticGC.finishLineCreeper.creepSpeed = finishCreepSpeedStart - finishCreepSpeedUpgrade * GameController.upgradeAmounts[0];
+            GameController.staticGC.finishLineCreeper.creepSpeed = finishCreepSpeedStart - finishCreepSpeedUpgrade * GameController.upgradeAmounts[(int)GameController.UPGRADE_POW.FINISH_CREEPER];
 
-            PowerupButton.inflation = PowerupButton.inflationMax - GameController.upgradeAmounts[1];
+            PowerupButton.inflation = PowerupButton.inflationMax - GameController.upgradeAmounts[(int)GameController.UPGRADE_POW.DEFLATION];
 
             SetRegularAngularDrag();
 
-            upgradeBump = upgradeBumpStart - upgradeBumpUpgrade * GameController.upgradeAmounts[4];
+            upgradeBump = upgradeBumpStart - upgradeBumpUpgrade * GameController.upgradeAmounts[(int)GameController.UPGRADE_POW.BUMP_DAMPING];
 
             if (GameController.DebugLog) {
                 Debug.Log( " bump upgrade, material bounciness " + rigid2D.GetComponent<Collider2D>().sharedMaterial.bounciness + " bumpMod " + upgradeBump );
@@ -686,7 +686,7 @@ public class HorsePlayer : MonoBehaviour {
 
             // The upgrade level is passed straight in as the size. Integer levels at or below 0.3
             // (that is, 0) hide the magnet art and use the minimum size.
-            float magnetSizeToSet = GameController.upgradeAmounts[2];
+            float magnetSizeToSet = GameController.upgradeAmounts[(int)GameController.UPGRADE_POW.ROSE_MAGNET];
 
             SetMagnetSize(magnetSizeToSet);
         }
@@ -2596,11 +2596,11 @@ public class HorsePlayer : MonoBehaviour {
     /// These breed numbers use the narrow footprint.
     /// </summary>
     private bool NeedsSkinnyFootPrint() {
-        return (breedType == 7 ||
-                breedType == 8 ||
-                breedType == 9 ||
-                breedType == 10 ||
-                breedType == 11
+        return (breedType == (int)GameController.BREED_TYPE.ALLIGATOR ||
+                breedType == (int)GameController.BREED_TYPE.TURKEY ||
+                breedType == (int)GameController.BREED_TYPE.WILD_TURKEY ||
+                breedType == (int)GameController.BREED_TYPE.CHICKEN ||
+                breedType == (int)GameController.BREED_TYPE.ROADRUNNER
                 );
     }
 
@@ -2622,15 +2622,15 @@ public class HorsePlayer : MonoBehaviour {
         if (glueStuck) {
             
             GameController.staticGC.PlayRandomAudioClip(GameController.staticGC.audioGlueClop);
-        } else if (breedType == 7 ||
-                  breedType == 5 ||
-            breedType == 8 ||
-            breedType == 9 ||
-            breedType == 10 ||
-            breedType == 11 ||
-                  breedType == 15 ||
-                  breedType == 14 ||
-                  breedType == 12 ) {
+        } else if (breedType == (int)GameController.BREED_TYPE.ALLIGATOR ||
+                  breedType == (int)GameController.BREED_TYPE.OSTRICH ||
+            breedType == (int)GameController.BREED_TYPE.TURKEY ||
+            breedType == (int)GameController.BREED_TYPE.WILD_TURKEY ||
+            breedType == (int)GameController.BREED_TYPE.CHICKEN ||
+            breedType == (int)GameController.BREED_TYPE.ROADRUNNER ||
+                  breedType == (int)GameController.BREED_TYPE.EAGLE ||
+                  breedType == (int)GameController.BREED_TYPE.OWL ||
+                  breedType == (int)GameController.BREED_TYPE.PENGUIN ) {
             
             GameController.staticGC.PlayRandomAudioClip(GameController.staticGC.audioBirdFoot);
             
