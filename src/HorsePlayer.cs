@@ -2565,9 +2565,9 @@ public class HorsePlayer : MonoBehaviour {
 
             forceObj = new Vector3(0, gravityDown ? 6.0f : -6.0f, 0);
 
-            float rad = Random.Range(-30.0f, 30.0f);
+            float tossAngle = Random.Range(-30.0f, 30.0f);
 
-            Vector3 newEnvXcomponent = Quaternion.Euler(0, 0, rad) * forceObj;
+            Vector3 newEnvXcomponent = Quaternion.Euler(0, 0, tossAngle) * forceObj;
 
             ThrowRose.Launch(new Vector3(tossPos.x + Random.Range(-randXDir, randXDir), tossPos.y + Random.Range(-randYDir, randYDir), tossPos.z - 1.0f), new Vector2(newEnvXcomponent.x, newEnvXcomponent.y), gravityDown);
         }
@@ -2706,13 +2706,13 @@ public class HorsePlayer : MonoBehaviour {
                 FxSpawnHelp.staticThis.smoothDampTarget = 0.4f;
                 FxSpawnObj getFXObj = null;
 
-                bool snowStorm = false;
+                bool snowTrack = false;
                 // Snow tracks throw snow instead of dirt chunks.
                 if (GameController.staticGC.GetRaceTrackEnvType() == RaceTrack.ENV_TYPE.SNOW) {
-                    snowStorm = true;
+                    snowTrack = true;
                 }
 
-                if (snowStorm) {
+                if (snowTrack) {
                     getFXObj = FxContainer.staticThis.snowThrowList.Spawn(dirtMarkPos);
                 } else {
                     getFXObj = FxContainer.staticThis.dirtChunkList.Spawn(dirtMarkPos);

@@ -131,7 +131,7 @@ public class MenuBase : MonoBehaviour
     static public void TossRoses(Vector3 tossPos)
     {
         Vector3 refPos = new Vector2(0, 6);
-        float speedRange = 3;
+        float xRange = 3;
         float yRange = 1f;
 
         // Throws three roses from near tossPos, each aimed within 30 degrees of straight up with
@@ -144,7 +144,7 @@ public class MenuBase : MonoBehaviour
             Vector3 newPos = Quaternion.Euler(0, 0, zOffset) * refPos;
             Vector2 tossVec = new Vector2(newPos.x, newPos.y);
 
-            Vector3 resetPos = new Vector3(tossPos.x + Random.Range(-speedRange, speedRange), tossPos.y + Random.Range(-yRange, yRange), tossPos.z - 1);
+            Vector3 resetPos = new Vector3(tossPos.x + Random.Range(-xRange, xRange), tossPos.y + Random.Range(-yRange, yRange), tossPos.z - 1);
             ThrowRose.Launch(resetPos, tossVec, true);
         }
     }
