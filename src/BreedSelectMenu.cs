@@ -41,7 +41,7 @@ public class BreedSelectMenu : MenuBase
 		for( int i = 0; i < slideHorseList.Length; i++)
 		{
 			Vector3 newPos = transform.position + new Vector3(i * nextHorseX, 0f, -1f);
-			slideHorseList[i] = (SlideHorseObj)Instantiate( slideHorseCopy, newPos, Quaternion.identity);
+			slideHorseList[i] = Instantiate( slideHorseCopy, newPos, Quaternion.identity);
 			slideHorseList[i].gameObject.SetActive(true);
 			slideHorseList[i].transform.parent = slideHorseAll.transform;
 			slideHorseList[i].InitHorse(i);
@@ -61,19 +61,19 @@ public class BreedSelectMenu : MenuBase
 		// Awake, so the slots exist before Start or TurnOn use them.
 		for( int i = 1; i < powerupArtList.Length; i++)
 		{
-			powerupArtList[i] = (PowerupArtObj)Instantiate( powerupArtList[0], 
+			powerupArtList[i] = Instantiate( powerupArtList[0], 
 			                                               powerupArtList[0].transform.position,
 			                                               Quaternion.identity);
 			powerupArtList[i].transform.parent = powerupArtList[0].transform.parent;
 		}
 
 		// SPECIAL ART
-		Vector3 artPos = (Vector3)powerupArtList[0].specialArt.transform.position;
+		Vector3 artPos = powerupArtList[0].specialArt.transform.position;
 		// Assumes pbuttonSpecialArray is no longer than powerupArtList (20 entries).
 		for( int i = 0; i < PowerupHudMenu.staticThis.pbuttonSpecialArray.Length; i++)
 		{
 			Destroy(powerupArtList[i].specialArt.gameObject);
-			powerupArtList[i].specialArt = (GameObject)Instantiate( PowerupHudMenu.staticThis.pbuttonSpecialArray[i].specialArtObj,
+			powerupArtList[i].specialArt = Instantiate( PowerupHudMenu.staticThis.pbuttonSpecialArray[i].specialArtObj,
 			                                                       artPos,
 			                                                       Quaternion.identity); 
 			powerupArtList[i].specialArt.transform.parent = powerupArtList[i].transform;

@@ -21,7 +21,7 @@ public class DustPuff : MonoBehaviour {
             objList = new DustPuff[20];
             for (int objIter = 0; objIter < objList.Length; objIter++)
             {
-                objList[objIter] = GameObject.Instantiate(this, transform.position, Quaternion.identity) as DustPuff;
+                objList[objIter] = GameObject.Instantiate(this, transform.position, Quaternion.identity);
                 objList[objIter].transform.parent = transform.parent;
                 objList[objIter].gameObject.SetActive(false);
             }

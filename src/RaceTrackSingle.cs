@@ -146,7 +146,7 @@ public class RaceTrackSingle : RaceTrack
             // Each start section is pushed slightly further toward -z by its index (-0.01, -0.02,
             // ...), so no two start sections share a depth.
             Vector3 newPos = trackSections[i].transform.position + new Vector3(0, 0, -.01f - i * .01f);
-            trackSectionsWorking[i] = (RaceTrackSection)Instantiate(trackSections[i], newPos, Quaternion.identity);
+            trackSectionsWorking[i] = Instantiate(trackSections[i], newPos, Quaternion.identity);
             trackSectionsWorking[i].gameObject.SetActive(true);
             trackSectionsWorking[i].transform.parent = transform;
             trackSectionsWorking[i].transform.eulerAngles = new Vector3(0, 0, 90);
@@ -1114,7 +1114,7 @@ public class RaceTrackSingle : RaceTrack
             newPos.y += sectionAddY;
             // The prefab is indexed by the current style's enum value. Every TRACK_STYLE that
             // trackStyleArranged can hold therefore needs an entry in trackStraightCopyObj.
-            trackSectionsWorking[farLeftIndex] = (RaceTrackSection)Instantiate(trackStraightCopyObj[(int)trackStyle], newPos, Quaternion.identity);
+            trackSectionsWorking[farLeftIndex] = Instantiate(trackStraightCopyObj[(int)trackStyle], newPos, Quaternion.identity);
             trackSectionsWorking[farLeftIndex].gameObject.SetActive(true);
             trackSectionsWorking[farLeftIndex].transform.parent = transform;
             trackSectionsWorking[farLeftIndex].transform.eulerAngles = new Vector3(0, 0, 90);

@@ -70,8 +70,8 @@ public class SmashHammer : MonoBehaviour
 			if (objsWorking[i] == null)
 			{
 				// Fresh copies are offset slightly in x and z so they do not overlap exactly.
-				Vector3 offPos = new Vector3( ownerObj.transform.position.x + ((float)i) * 0.05f, ownerObj.transform.position.y, ownerObj.transform.position.z - ((float)i) * 0.001f );
-				objsWorking[i] = Instantiate( objCopy, offPos, Quaternion.identity) as SmashHammer;
+				Vector3 offPos = new Vector3( ownerObj.transform.position.x + i * 0.05f, ownerObj.transform.position.y, ownerObj.transform.position.z - i * 0.001f );
+				objsWorking[i] = Instantiate( objCopy, offPos, Quaternion.identity);
 			}
 			objsWorking[i].transform.parent = ownerObj.transform;
 			

@@ -44,7 +44,7 @@ public class StatsMenu : MenuBase {
 		for(int i=1; i<statItems.Length; i++){
 			currentPos.y -= diff;
 			
-			statItems[i] = (StatItem)Instantiate(statItemCopy, currentPos, Quaternion.identity);
+			statItems[i] = Instantiate(statItemCopy, currentPos, Quaternion.identity);
 			statItems[i].transform.parent = statItemCopy.transform.parent;
 		}
 	}

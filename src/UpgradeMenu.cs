@@ -24,7 +24,7 @@ public class UpgradeMenu : MenuBase {
 		for (int i = 0; i < groupClosedArray.Length; i++) {
 			// Start positions only; TurnOn recomputes targets around the camera.
 			Vector3 objTpos = transform.position +new Vector3(0,2*i-5,0);
-			groupClosedArray[i] = Instantiate(groupClosedCopy,objTpos,Quaternion.identity) as UpgradeGroupClosed;
+			groupClosedArray[i] = Instantiate(groupClosedCopy,objTpos,Quaternion.identity);
 			groupClosedArray[i].SetParentMenu(this);
 			groupClosedArray[i].transform.parent = transform;
 			groupClosedArray[i].SetGroupIndex(i);

@@ -40,7 +40,7 @@ public class WinnersMenu : MenuBase {
 		Vector3 pos = textNameWinner.transform.position;
 		for (int o = 1; o < winnerNames.Length; o++) {
 			pos.x -= horizOffset;
-			winnerNames[o] = Instantiate(textNameWinner, pos, this.transform.rotation) as GameObject;
+			winnerNames[o] = Instantiate(textNameWinner, pos, this.transform.rotation);
 			winnerNames[o].transform.parent = textNameWinner.transform.parent;
 		}
 		winnerNames[0] = textNameWinner;
@@ -49,7 +49,7 @@ public class WinnersMenu : MenuBase {
 		pos = textNameHorse.transform.position;
 		for (int o = 1; o < horseNames.Length; o++) {
 			pos.x -= horizOffset;
-			horseNames[o] = Instantiate(textNameHorse, pos, this.transform.rotation) as GameObject;
+			horseNames[o] = Instantiate(textNameHorse, pos, this.transform.rotation);
 			horseNames[o].transform.parent = textNameHorse.transform.parent;
 		}
 		horseNames[0] = textNameHorse;
@@ -59,7 +59,7 @@ public class WinnersMenu : MenuBase {
 		// One set of name backs sits behind both the player and horse names.
 		for (int o = 1; o < nameBacks.Length; o++) {
 			pos.x -= horizOffset;
-			nameBacks[o] = Instantiate(nameBackCopy, pos, this.transform.rotation) as GameObject;
+			nameBacks[o] = Instantiate(nameBackCopy, pos, this.transform.rotation);
 			nameBacks[o].transform.parent = nameBackCopy.transform.parent;
 		}
 		nameBacks[0] = nameBackCopy;
@@ -68,7 +68,7 @@ public class WinnersMenu : MenuBase {
 		pos = winsCounterCopy.transform.position;
 		for (int o = 1; o < winsCounters.Length; o++) {
 			pos.x -= horizOffset;
-			winsCounters[o] = Instantiate(winsCounterCopy, pos, this.transform.rotation) as WinsCounter;
+			winsCounters[o] = Instantiate(winsCounterCopy, pos, this.transform.rotation);
 			winsCounters[o].transform.parent = winsCounterCopy.transform.parent;
 		}
 		winsCounters[0] = winsCounterCopy;
@@ -77,7 +77,7 @@ public class WinnersMenu : MenuBase {
 		pos = textPlaceWinner.transform.position;
 		for (int o = 1; o < placeTexts.Length; o++) {
 			pos.x -= horizOffset;
-			placeTexts[o] = Instantiate(textPlaceWinner, pos, this.transform.rotation) as GameObject;
+			placeTexts[o] = Instantiate(textPlaceWinner, pos, this.transform.rotation);
 			placeTexts[o].transform.parent = textPlaceWinner.transform.parent;
 		}
 		placeTexts[0] = textPlaceWinner;
@@ -86,12 +86,12 @@ public class WinnersMenu : MenuBase {
 		pos = silkBackCopy.transform.position;
 		for (int o = 1; o < silkBacks.Length; o++) {
 			pos.x -= horizOffset;
-			silkBacks[o] = Instantiate(silkBackCopy, pos, this.transform.rotation) as GameObject;
+			silkBacks[o] = Instantiate(silkBackCopy, pos, this.transform.rotation);
 			silkBacks[o].transform.parent = silkBackCopy.transform.parent;
 			
 			// Front silks are cloned at the same position as the backs; SetSilks later replaces
 			// them per player.
-			silkFronts[o] = Instantiate(silkFrontCopy, pos, this.transform.rotation) as GameObject;
+			silkFronts[o] = Instantiate(silkFrontCopy, pos, this.transform.rotation);
 			silkFronts[o].transform.parent = silkFrontCopy.transform.parent;
 		}
 		silkBacks[0] = silkBackCopy;
@@ -101,7 +101,7 @@ public class WinnersMenu : MenuBase {
 		pos = finishTimeCopy.transform.position;
 		for (int o = 1; o < finishTimes.Length; o++) {
 			pos.x -= horizOffset;
-			finishTimes[o] = Instantiate(finishTimeCopy, pos, this.transform.rotation) as SecondsTimeText;
+			finishTimes[o] = Instantiate(finishTimeCopy, pos, this.transform.rotation);
 			finishTimes[o].transform.parent = finishTimeCopy.transform.parent;
 		}
 		finishTimes[0] = finishTimeCopy;
@@ -196,7 +196,7 @@ public class WinnersMenu : MenuBase {
 		}
 		
 		// The small negative z draws the front silk in front of the back.
-		silkFronts[index] = Instantiate(PickerMenu.GetSilkFrontObject(player.playerNum), silkBacks[index].transform.position + new Vector3(0, 0, -0.01f), Quaternion.identity) as GameObject;
+		silkFronts[index] = Instantiate(PickerMenu.GetSilkFrontObject(player.playerNum), silkBacks[index].transform.position + new Vector3(0, 0, -0.01f), Quaternion.identity);
 		silkFronts[index].gameObject.GetComponent<Renderer>().material.color = PickerMenu.GetSilkFrontColor(player.playerNum);
 		
 		silkFronts[index].transform.localScale = silkBacks[index].transform.localScale;

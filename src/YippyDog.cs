@@ -368,7 +368,7 @@ public class YippyDog : SpawnObjBase {
 			if (myPos != Vector3.zero) {
 				myPos.Normalize();
 				myPos = 30f * myPos;
-				Vector2 dirPush = (Vector2) new Vector3(myPos.x, myPos.y);
+				Vector2 dirPush = new Vector3(myPos.x, myPos.y);
 				HorsePlayer playerForAi = GameController.staticGC.GetCurrentPlayer();
 				Vector3 dirToAi = playerForAi.transform.position -  this.transform.position;
 				dirToAi.z = 0f;
