@@ -164,7 +164,7 @@ public class YippyDog : SpawnObjBase {
 		// The angle is measured relative to the body's rotation, with 180 added because the tail
 		// points backward. A free end swung more than 80 degrees off straight back is nudged 0.01
 		// along the backward direction each frame.
-		float trueAng = 180.0f + 57.29578f * (Mathf.Atan2(diff.y, diff.x)) - this.transform.eulerAngles.z;
+		float trueAng = 180.0f + Mathf.Rad2Deg * (Mathf.Atan2(diff.y, diff.x)) - this.transform.eulerAngles.z;
 		trueAng = WrapAngle(trueAng);
 		
 		Vector3 degPush = new Vector3(0.01f, 0f, 0f);
@@ -212,7 +212,7 @@ public class YippyDog : SpawnObjBase {
 
 	private void AttachArtToVerletTail() {
 		Vector2 diff = new Vector2(posTail[1].x - posTail[0].x, posTail[1].y - posTail[0].y);
-		this.tailObj.transform.eulerAngles = new Vector3(0f, 0f, 180.0f + (57.29578f * Mathf.Atan2(diff.y, diff.x)));
+		this.tailObj.transform.eulerAngles = new Vector3(0f, 0f, 180.0f + (Mathf.Rad2Deg * Mathf.Atan2(diff.y, diff.x)));
 	}
 
 	private void VerletNeck() {
@@ -243,7 +243,7 @@ public class YippyDog : SpawnObjBase {
 			float diffLen = diff.magnitude;
 			// Each segment's angle is taken relative to the previous one, accumulated in oldT, so
 			// the 30 degree bend limit applies per joint rather than to the whole neck.
-			float trueAng = 57.29578f * (Mathf.Atan2(diff.y, diff.x)) - oldT;
+			float trueAng = Mathf.Rad2Deg * (Mathf.Atan2(diff.y, diff.x)) - oldT;
 			trueAng = WrapAngle(trueAng);
 			
 			Vector3 degPush = new Vector3(0.02f, 0f, 0f);
@@ -293,7 +293,7 @@ public class YippyDog : SpawnObjBase {
 	private void AttachArtToVerletNeck() {
 		int i = 1;
 		Vector2 diff = new Vector2(posNeck[i].x - posNeck[i - 1].x, posNeck[i].y - posNeck[i - 1].y);
-		float newAng = 57.29578f * (Mathf.Atan2(diff.y, diff.x));
+		float newAng = Mathf.Rad2Deg * (Mathf.Atan2(diff.y, diff.x));
 		
 		// Only the neck angle is guarded against NaN; the head angle and position are always
 		// written.
@@ -303,7 +303,7 @@ public class YippyDog : SpawnObjBase {
 		
 		i++;
 		diff = new Vector2(posNeck[i].x - posNeck[i - 1].x, posNeck[i].y - posNeck[i - 1].y);
-		this.headObj.transform.eulerAngles = new Vector3(0f, 0f, (57.29578f * (Mathf.Atan2(diff.y, diff.x))));
+		this.headObj.transform.eulerAngles = new Vector3(0f, 0f, (Mathf.Rad2Deg * (Mathf.Atan2(diff.y, diff.x))));
 		this.headObj.transform.position = new Vector3(posNeck[i - 1].x, posNeck[i - 1].y, headObj.transform.position.z);
 	}
 
@@ -337,9 +337,9 @@ public class YippyDog : SpawnObjBase {
 	
 	// Update is called once per frame
 	private void Update () {
-		// State 0 and a stopped or paused race freeze everything, including the glue timer and the
+		// OFF and a stopped or paused race freeze everything, including the glue timer and the
 		// Verlet chains.
-		if ((int)this.currentState == 0 || !GameController.staticGC.RaceRunning() || GameController.staticGC.GamePaused()) {
+		if (this.currentState == SpawnObjBase.STATES.OFF || !GameController.staticGC.RaceRunning() || GameController.staticGC.GamePaused()) {
 			return;
 		}
 		UpdateTouchedGlue ();
