@@ -52,13 +52,13 @@ public class ChompTeethObj : MonoBehaviour
 			HorsePlayer player = GameController.staticGC.GetCurrentPlayer();
 			if (player!=null){
 				Vector3 cenPlayer = player.transform.position + new Vector3(0,5.0f,0);
-				Vector3 fromAim = cenPlayer - this.transform.position;  
+				Vector3 toAim = cenPlayer - this.transform.position;  
 				
-				fromAim.z = 0.0f;
+				toAim.z = 0.0f;
 				float amtMod = 0.5f;
-				if (fromAim.magnitude!=0.0f){
-					Vector3 xProd = Vector3.Cross(gameObject.transform.right,fromAim);
-					float dotVal = Vector3.Dot(fromAim, gameObject.transform.right);
+				if (toAim.magnitude!=0.0f){
+					Vector3 xProd = Vector3.Cross(gameObject.transform.right,toAim);
+					float dotVal = Vector3.Dot(toAim, gameObject.transform.right);
 					if (xProd.z>0f){
 						rigid2D.AddTorque(amtMod*pushTorque);
 					}else{
