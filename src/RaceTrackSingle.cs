@@ -778,14 +778,14 @@ public class RaceTrackSingle : RaceTrack
     /// </summary>
     public override void SpawnSingleRose(Vector3 newPos)
     {
-        int EX = rosePatternController.objSpawner.RemoveOldObjs(farLeftBuffer);
-        rosePatternController.objSpawner.MakeObj(newPos, (EX));
+        int emptySlot = rosePatternController.objSpawner.RemoveOldObjs(farLeftBuffer);
+        rosePatternController.objSpawner.MakeObj(newPos, emptySlot);
     }
 
     public override void SpawnSingleRoseGold(Vector3 newPos)
     {
-        int EX = goldRoseSpawner.RemoveOldObjs(farLeftBuffer);
-        goldRoseSpawner.MakeObj(newPos, (EX));
+        int emptySlot = goldRoseSpawner.RemoveOldObjs(farLeftBuffer);
+        goldRoseSpawner.MakeObj(newPos, emptySlot);
     }
 
     void MakeBarrels(int farRightIndex)
@@ -1131,16 +1131,16 @@ public class RaceTrackSingle : RaceTrack
                 {
                     //when game is sped up this hits way more often, add max count, only make roses from pattern object, keep gold from objspawner
                     segmentCountMakeRoses = 0;
-                    SpawnObjBase a = rosePatternController.MakeObjsFromGroup(trackSectionsWorking[farRightIndex], farLeftBuffer);
+                    SpawnObjBase roseMade = rosePatternController.MakeObjsFromGroup(trackSectionsWorking[farRightIndex], farLeftBuffer);
                     // A gold rose is added only when the rose pattern actually produced an object
                     // and the run has passed newGoldRoseDist. It sits 1.5 units above that object.
-                    if (a != null && GameController.staticGC.raceRunDist >= newGoldRoseDist)
+                    if (roseMade != null && GameController.staticGC.raceRunDist >= newGoldRoseDist)
                     {
                         GetNewGoldRoseDist((int)GameController.staticGC.raceRunDist);
-                        int EX = goldRoseSpawner.RemoveOldObjs(farLeftBuffer);
-                        newPos = a.transform.position;
+                        int emptySlot = goldRoseSpawner.RemoveOldObjs(farLeftBuffer);
+                        newPos = roseMade.transform.position;
                         newPos.y += 1.5f;
-                        goldRoseSpawner.MakeObj(newPos, EX);
+                        goldRoseSpawner.MakeObj(newPos, emptySlot);
                     }
                 }
                 else if (!GameController.staticGC.GetCurrentPlayer().BoostIsActive() && rankIndex >= 1)
