@@ -161,7 +161,7 @@ public class RoseShopMenu : MenuBase
 	{
 		base.Update ();
 		
-		float oldState = currentStateTime;
+		float oldStateTime = currentStateTime;
 		currentStateTime += Time.deltaTime;
 		switch (currentState) {
 			
@@ -169,7 +169,7 @@ public class RoseShopMenu : MenuBase
 		{
 			float waitA = 0.5f;
 			// time before we turn on picture to player
-			if (oldState < waitA && currentStateTime >= waitA) {
+			if (oldStateTime < waitA && currentStateTime >= waitA) {
 				payGroup.gameObject.SetActive (true);
 				CheckTurnOnBuyButton ();
 			}
