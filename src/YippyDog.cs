@@ -364,11 +364,11 @@ public class YippyDog : SpawnObjBase {
 		// zig-zags toward it with alternating legs.
 		if (GameController.staticGC.RaceRunning() && bumpTimer <= 0) {
 			bumpTimer = bumpTime;
-			Vector3 myPos = new Vector3 (0f, 1f, this.gameObject.transform.position.z);
-			if (myPos != Vector3.zero) {
-				myPos.Normalize();
-				myPos = 30f * myPos;
-				Vector2 dirPush = new Vector3(myPos.x, myPos.y);
+			Vector3 forceVec = new Vector3 (0f, 1f, this.gameObject.transform.position.z);
+			if (forceVec != Vector3.zero) {
+				forceVec.Normalize();
+				forceVec = 30f * forceVec;
+				Vector2 dirPush = new Vector3(forceVec.x, forceVec.y);
 				HorsePlayer playerForAi = GameController.staticGC.GetCurrentPlayer();
 				Vector3 dirToAi = playerForAi.transform.position -  this.transform.position;
 				dirToAi.z = 0f;
@@ -493,11 +493,11 @@ public class YippyDog : SpawnObjBase {
 		ExplodeIced ();
 		float expRange = 1f;
 		for(int i = 0; i < 4; i++) {
-			Vector3 randRose = new Vector3(Random.Range(-expRange, expRange), Random.Range(-expRange, expRange), 0);
-			Vector3 newVectPos = randRose + this.transform.position;
+			Vector3 randDir = new Vector3(Random.Range(-expRange, expRange), Random.Range(-expRange, expRange), 0);
+			Vector3 newVectPos = randDir + this.transform.position;
 			// startDir is shared helper state read by the next Spawn, so it must be set right
 			// before each explosion spawn.
-			FxSpawnHelp.staticThis.startDir = randRose;
+			FxSpawnHelp.staticThis.startDir = randDir;
 			FxContainer.staticThis.explosionList.Spawn(newVectPos); 
 		}
 		
