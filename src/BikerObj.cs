@@ -92,7 +92,7 @@ public class BikerObj : SpawnObjBase
 	void Update() 
 	{
 		if(GameController.staticGC.RaceRunning() == true){
-			if(currentState != (int)STATES.OFF && !GameController.staticGC.GamePaused())
+			if(currentState != STATES.OFF && !GameController.staticGC.GamePaused())
 			{
 				currentStateTimer += Time.deltaTime;
 
@@ -104,8 +104,8 @@ public class BikerObj : SpawnObjBase
 				{
 					// Relative force, so it pushes along the rider's facing, with its random angle
 					// added.
-					Vector2 vel0 = new Vector2(driveSpeed * Time.deltaTime, 0f);	// force has changed throughout level
-					rigid2D.AddRelativeForce(vel0);
+					Vector2 driveForce = new Vector2(driveSpeed * Time.deltaTime, 0f);	// force has changed throughout level
+					rigid2D.AddRelativeForce(driveForce);
 				}
 
 				if(currentStateTimer> maxLifetime)
@@ -153,10 +153,10 @@ public class BikerObj : SpawnObjBase
 	public override void SetNotIceFrozen()
 	{
 		icedFrozen = false;
-		foreach (Transform obj in this.transform) 
+		foreach (Transform child in this.transform) 
 		{
-			if(obj != null)
-				SetNewColor(obj.gameObject, Color.white);
+			if(child != null)
+				SetNewColor(child.gameObject, Color.white);
 		}
 
 		if(rigid2D != null)
@@ -175,10 +175,10 @@ public class BikerObj : SpawnObjBase
 				rigid2D.angularDrag = 1000;
 				rigid2D.drag = 1000;
 			}
-			foreach (Transform obj in this.transform) 
+			foreach (Transform child in this.transform) 
 			{
-				if(obj != null)
-					SetNewColor(obj.gameObject, SpawnObjBase.icedColor);
+				if(child != null)
+					SetNewColor(child.gameObject, SpawnObjBase.icedColor);
 			}
 		}
 	}
@@ -200,9 +200,9 @@ public class BikerObj : SpawnObjBase
 		{
 			// set fx attributes
 			Vector3 dir =  new Vector3(UnityEngine.Random.Range(-dim,dim),UnityEngine.Random.Range(-dim,dim),0f);
-			Vector3 vel = dir + this.transform.position;
+			Vector3 spawnPos = dir + this.transform.position;
 			FxSpawnHelp.staticThis.startDir = dir;
-			FxContainer.staticThis.explosionList.Spawn(vel);
+			FxContainer.staticThis.explosionList.Spawn(spawnPos);
 			
 		}
 
