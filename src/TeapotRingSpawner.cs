@@ -17,7 +17,7 @@ public class TeapotRingSpawner : SpawnObjBase {
 		// The int Random.Range excludes countMax, so a ring gets from countMin to countMax-1 pots.
 		int count = Random.Range(countMin[index], countMax[index]);
 		for(int i=0; i<count; i++){
-			TeapotObj newPot = (TeapotObj)Instantiate(teapotCopy, transform.position, Quaternion.identity);
+			TeapotObj newPot = Instantiate(teapotCopy, transform.position, Quaternion.identity);
 			newPot.gameObject.SetActive(true);
 			newPot.transform.parent = transform.parent;
 			newPot.placedInLevel = true;
