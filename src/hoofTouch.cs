@@ -150,7 +150,7 @@ public class hoofTouch : MonoBehaviour
 	{
 		touchedCount++;
 		// Index 0 reports the first hoof and every other index the second.
-		parentArea.HoofTouched((PlayerTouchArea.HOOF_TOUCH)((hoofTouchIndex == 0)? 0 : 1));
+		parentArea.HoofTouched((hoofTouchIndex == 0)? PlayerTouchArea.HOOF_TOUCH.LEFT : PlayerTouchArea.HOOF_TOUCH.RIGHT);
 		
 		Vector3 downPos = new Vector3(0, pushDownDist, 0);
 		// The push goes one unit down along the pad's own rotation.
