@@ -85,8 +85,8 @@ public class PlayerTouchArea : MonoBehaviour {
     private void Start () {
         // On iPhone 5 proportions the start message is shrunk to 80% in x and y.
         if (GameController.staticGC.iPhone5AspectRatio()) {
-            float playerNumScale = 0.8f;
-            startMessage.transform.localScale = new Vector3(playerNumScale,playerNumScale,1);
+            float startMessageScale = 0.8f;
+            startMessage.transform.localScale = new Vector3(startMessageScale,startMessageScale,1);
         }
     }
 
@@ -306,8 +306,8 @@ public class PlayerTouchArea : MonoBehaviour {
         inActiveUse = true;
 
         playerNum = newPlayerNum;
-        int playerNumText = playerNum + 1;
-        playerNumTextBIG.GetComponent<TextMesh>().text = string.Empty+playerNumText;
+        int shownPlayerNum = playerNum + 1;
+        playerNumTextBIG.GetComponent<TextMesh>().text = string.Empty+shownPlayerNum;
         keyLeft = keysLeft[playerNum];
         keyRight = keysRight[playerNum];
         letterKeyLeft.GetComponent<TextMesh>().text = string.Empty+keyLeft.ToString();
