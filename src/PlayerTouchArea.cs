@@ -153,7 +153,7 @@ public class PlayerTouchArea : MonoBehaviour {
         posOffset.z = -1;                           // Push us up front
         // Screenshot mode pushes the area 10 units back in z, from -1 to 9.
         if (GameController.staticGC.takeScreenShots) {// ie kongregate takes ss of the game
-            posOffset.z = posOffset.z = posOffset.z + 10;          
+            posOffset.z = posOffset.z + 10;          
         }
 
         bool usePlayerColor = true;
@@ -241,7 +241,7 @@ public class PlayerTouchArea : MonoBehaviour {
         this.gameObject.transform.position = this.gameObject.transform.position + new Vector3(sidePos.x, sidePos.y, this.gameObject.transform.position.z);
         posOffset.z = -1;                           // Push us up front
         if (GameController.staticGC.takeScreenShots) {// ie kongregate takes ss of the game
-            posOffset.z = posOffset.z = posOffset.z + 10;          
+            posOffset.z = posOffset.z + 10;          
         }
     }
 
@@ -252,7 +252,7 @@ public class PlayerTouchArea : MonoBehaviour {
         this.gameObject.transform.position = this.gameObject.transform.position + new Vector3(sidePos.x, sidePos.y, this.gameObject.transform.position.z);
         posOffset.z = -1;                           // Push us up front
         if (GameController.staticGC.takeScreenShots) {// ie kongregate takes ss of the game
-            posOffset.z = posOffset.z = posOffset.z + 10;          
+            posOffset.z = posOffset.z + 10;          
         }
     }
 
@@ -307,11 +307,11 @@ public class PlayerTouchArea : MonoBehaviour {
 
         playerNum = newPlayerNum;
         int shownPlayerNum = playerNum + 1;
-        playerNumTextBIG.GetComponent<TextMesh>().text = string.Empty+shownPlayerNum;
+        playerNumTextBIG.GetComponent<TextMesh>().text = ""+shownPlayerNum;
         keyLeft = keysLeft[playerNum];
         keyRight = keysRight[playerNum];
-        letterKeyLeft.GetComponent<TextMesh>().text = string.Empty+keyLeft.ToString();
-        letterKeyRight.GetComponent<TextMesh>().text = string.Empty+keyRight.ToString();
+        letterKeyLeft.GetComponent<TextMesh>().text = ""+keyLeft.ToString();
+        letterKeyRight.GetComponent<TextMesh>().text = ""+keyRight.ToString();
 
 		if (GameController.staticGC.singlePlayer) {
             // Single player is moved 5 units down.
@@ -480,7 +480,7 @@ public class PlayerTouchArea : MonoBehaviour {
     }
 
     public void SetCountdownText(int newCount) {
-        countdownText.GetComponent<TextMesh>().text = string.Empty+newCount;
+        countdownText.GetComponent<TextMesh>().text = ""+newCount;
     }
 
     public int TouchedCount() {
