@@ -129,9 +129,9 @@ public class ButtonBase : MonoBehaviour
 		}
 	}
 
-	public void SetScaleFromPress( bool newbool)
+	public void SetScaleFromPress( bool newScaleFromPress)
 	{
-		scaleFromPress = newbool;
+		scaleFromPress = newScaleFromPress;
 	}
 
 	public virtual void FinishUnlock()
