@@ -115,7 +115,7 @@ public class DirtClod : MonoBehaviour
 				Vector3 usePos = this.origPos + useMod;
 				// Cloning copies respawner = true, so it is cleared; the clone's Start then goes
 				// INIT to ACTIVE.
-				DirtClod spawnObj = Instantiate(this, usePos, Quaternion.identity) as DirtClod;
+				DirtClod spawnObj = Instantiate(this, usePos, Quaternion.identity);
 				spawnObj.respawner = false;
 				spawnObj.transform.parent = this.transform.parent;
 				angleUse += angleMod;

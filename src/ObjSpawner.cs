@@ -45,9 +45,9 @@ public class ObjSpawner : MonoBehaviour
 				// Each empty slot takes a random prefab from objCopyList when one is set, so a
 				// pool can mix variants; otherwise every slot clones objCopy.
 				if (objCopyList != null && objCopyList.Length > 0)
-					objsWorking [i] = (SpawnObjBase)Instantiate (objCopyList [Random.Range (0, objCopyList.Length)], transform.position, Quaternion.identity);
+					objsWorking [i] = Instantiate (objCopyList [Random.Range (0, objCopyList.Length)], transform.position, Quaternion.identity);
 				else
-					objsWorking [i] = (SpawnObjBase)Instantiate (objCopy, transform.position, Quaternion.identity);
+					objsWorking [i] = Instantiate (objCopy, transform.position, Quaternion.identity);
 			}
 			// Parked at -20,-20 off screen, keeping the template's z so reused objects draw on the
 			// same layer.

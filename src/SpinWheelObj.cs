@@ -435,7 +435,7 @@ public class SpinWheelObj : MonoBehaviour
 
 			// Slot 0 briefly points at the template, but the loop overwrites every slot with a
 			// clone, and the template itself is then hidden.
-			slices[i] = (SpinSlice)Instantiate( spinSliceCopy, transform.position + newPos, Quaternion.identity );
+			slices[i] = Instantiate( spinSliceCopy, transform.position + newPos, Quaternion.identity );
 
 			slices[i].transform.parent = transform;
 
