@@ -19,7 +19,7 @@ public class BuyButton : ButtonBase
 
 	public void SetCost( int newCost)
 	{
-		costText.text = string.Empty + newCost;
+		costText.text = "" + newCost;
 		cost = newCost;
 	}
 

@@ -7,7 +7,7 @@ public class UpgradeGroupClosed : UpgradeGroupBase {
 		base.SetGroupIndex(newIndex);
 
 		// Relies on the OPEN_UPGRADE buttons being consecutive in the BUTTONS enum.
-		openButton.buttonIndex = (ButtonBase.BUTTONS)((int)(ButtonBase.BUTTONS.OPEN_UPGRADE1)+newIndex);
+		openButton.buttonIndex = (ButtonBase.BUTTONS)((int)ButtonBase.BUTTONS.OPEN_UPGRADE1+newIndex);
 	}
 
 	public void Update() {
