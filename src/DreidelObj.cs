@@ -200,9 +200,9 @@ public class DreidelObj : MonoBehaviour {
             newPos.z = oldZ.y - 1f;
             spinObjSides[objIter].transform.position = transform.position + Quaternion.Euler(0f, 0f, transform.eulerAngles.z) * newPos;
             
-            // 57.29578 converts radians to degrees, so each side turns with its position on the
+            // Rad2Deg converts radians to degrees, so each side turns with its position on the
             // circle.
-            spinObjSides[objIter].transform.localEulerAngles = new Vector3(0f, 57.29578f * newSpin, 0f);
+            spinObjSides[objIter].transform.localEulerAngles = new Vector3(0f, Mathf.Rad2Deg * newSpin, 0f);
         }
 
         currentSymbol = (SYMBOLS)bestSpinObj;

@@ -112,8 +112,8 @@ public class PowerupHudMenu : MenuBase
             pbuttonSpecialArray[i].SetPowerupIndex(specLastUsed);
             pbuttonSpecialArray[i].SetAvailable(false);
             pbuttonSpecialArray[i].gameObject.SetActive(false);//turn off all but base for breed
-            // Special buttons use the shortcut key of pbuttonArray[4].
-            pbuttonSpecialArray[i].keycode = pbuttonArray[4].keycode;
+            // Special buttons use the shortcut key of the multi slot's button.
+            pbuttonSpecialArray[i].keycode = pbuttonArray[multiSlot].keycode;
         }
         // Only special button 0 gets this cooldown. The others keep the 6-second default.
         pbuttonSpecialArray[0].SetInUseTimeMax(HorsePlayer.smashPowerTime+2);
