@@ -71,16 +71,16 @@ public class DirtClod : MonoBehaviour
 		// toAim is zero, so every puff launches with zero velocity. Three puffs, jittered at most
 		// 0.001 in x and y, placed 0.1 toward -z.
 		Vector3 toAim = new Vector2(0, 0);
-		float bounceTimeMax = 0.001f;
-		float startBbounceTimer = 0.001f;
+		float jitterX = 0.001f;
+		float jitterY = 0.001f;
 		for (int i=0; i<3; i++){
 			toAim = new Vector3(0,0,0);
 			float offAngleMax = 30.0f;
 			float offAngleUse = UnityEngine.Random.Range(-offAngleMax,offAngleMax);
 			Vector3 velUse = Quaternion.Euler(0, 0, offAngleUse)*toAim;
 			DustPuff.Launch(new Vector3(
-				tossPos.x + UnityEngine.Random.Range(-bounceTimeMax,bounceTimeMax), 
-				tossPos.y +UnityEngine.Random.Range(-startBbounceTimer,startBbounceTimer),
+				tossPos.x + UnityEngine.Random.Range(-jitterX,jitterX), 
+				tossPos.y +UnityEngine.Random.Range(-jitterY,jitterY),
 				tossPos.z-0.1f), new Vector2(velUse.x, velUse.y));
 		}
 	}

@@ -180,11 +180,11 @@ public class DreidelObj : MonoBehaviour {
         for (int objIter = 0; objIter < spinObjSides.Length; objIter++)
         {
             float newSpin = spin + objIter * Mathf.PI * 0.5f;
-            Vector3 oldZ = new Vector3(sizeX * Mathf.Sin(newSpin), sizeY * Mathf.Cos(newSpin), 0f);
+            Vector3 sideOffset = new Vector3(sizeX * Mathf.Sin(newSpin), sizeY * Mathf.Cos(newSpin), 0f);
 
             // Maps y from [-sizeY, sizeY] to a grey in [1, 0]; y = -0.15 gives 1 (front), y = 0.15
             // gives 0 (back).
-            float newGrey = 1f - ((oldZ.y + sizeY) / (2.0f * sizeY));
+            float newGrey = 1f - ((sideOffset.y + sizeY) / (2.0f * sizeY));
             
             // Strict greater-than means that on a tie the lower index keeps the win.
             if (newGrey > bestSpinValue)
@@ -195,9 +195,9 @@ public class DreidelObj : MonoBehaviour {
 
             spinObjSides[objIter].GetComponent<Renderer>().material.color = new Color(newGrey, newGrey, newGrey, 1f);
 
-            Vector3 newPos = oldZ;
+            Vector3 newPos = sideOffset;
             // Front sides get a smaller z and so draw nearer the camera than back sides.
-            newPos.z = oldZ.y - 1f;
+            newPos.z = sideOffset.y - 1f;
             spinObjSides[objIter].transform.position = transform.position + Quaternion.Euler(0f, 0f, transform.eulerAngles.z) * newPos;
             
             // Rad2Deg converts radians to degrees, so each side turns with its position on the
@@ -221,20 +221,20 @@ public class DreidelObj : MonoBehaviour {
             Vector3 playerRelative = transform.position - hp.transform.position;
             playerRelative.z = 0f;
 
-            float newSpeed = 5f;
-            float newTopSpeed = 8f;
-            float newMinSpeed = 2f;
-            if (playerRelative.y < newMinSpeed)
+            float maxAhead = 5f;
+            float clampAhead = 8f;
+            float minAhead = 2f;
+            if (playerRelative.y < minAhead)
             {
                 rigid2D.AddForce(new Vector2(0f, forcePower));
             }
-            else if (playerRelative.y > newSpeed)
+            else if (playerRelative.y > maxAhead)
             {
                 rigid2D.AddForce(new Vector2(0f, -forcePower));
 
-                if (playerRelative.y > newTopSpeed)
+                if (playerRelative.y > clampAhead)
                 {
-                    playerRelative.y = newTopSpeed;
+                    playerRelative.y = clampAhead;
                     // Hard clamp: the position jumps so the top is exactly 8 units ahead instead
                     // of being pulled back by force.
                     transform.position = new Vector3(transform.position.x, playerRelative.y + hp.transform.position.y, transform.position.z);

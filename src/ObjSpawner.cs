@@ -67,7 +67,7 @@ public class ObjSpawner : MonoBehaviour
 
 		// The track scrolls along y, so "far left" is measured against the camera's y position
 		// despite the name.
-		float farLeftX = GameController.staticGC.camera2D.transform.position.y - farLeftBuffer;
+		float farLeftY = GameController.staticGC.camera2D.transform.position.y - farLeftBuffer;
 		for (int i = 0; i < objsWorking.Length; i++)
 		{
 			// The first inactive slot wins, even one found before a later slot is recycled in the
@@ -79,7 +79,7 @@ public class ObjSpawner : MonoBehaviour
 			}
 			if (objsWorking [i].activeObj)
 			{
-				if (objsWorking [i].transform.position.y < farLeftX)
+				if (objsWorking [i].transform.position.y < farLeftY)
 				{
 					objsWorking [i].TurnOff ();
 					if (openSlot == -1)

@@ -41,11 +41,11 @@ public class PowerupHudMenu : MenuBase
     }
     public override void Start()
     {
-        bool iPad = (!GameController.staticGC.iPadAspectRatio());
+        bool notIPadAspect = (!GameController.staticGC.iPadAspectRatio());
         bool iPhone5 = GameController.staticGC.iPhone5AspectRatio();
 
         // Shifts the panel right by 0.4 whenever iPadAspectRatio() reports false.
-        if (iPad)
+        if (notIPadAspect)
         {
             transform.position += new Vector3(0.4f, 0, 0);
         }

@@ -493,9 +493,9 @@ public class SpinWheelObj : MonoBehaviour
 	/// </summary>
 	void RandomizeWheelFull()
 	{
-		int oldPrizeGroup = UnityEngine.Random.Range( 0, prizeGroupMax );
+		int randomGroup = UnityEngine.Random.Range( 0, prizeGroupMax );
 
-		if( oldPrizeGroup == prizeGroup )
+		if( randomGroup == prizeGroup )
 		{
 			prizeGroup++;
 			if( prizeGroup >= prizeGroupMax )
@@ -505,7 +505,7 @@ public class SpinWheelObj : MonoBehaviour
 		}
 		else
 		{
-			prizeGroup = oldPrizeGroup;
+			prizeGroup = randomGroup;
 		}
 
 		for( int i = 0; i < slices.Length; i++ )
