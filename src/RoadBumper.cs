@@ -60,7 +60,7 @@ public class RoadBumper : MonoBehaviour
 			if (bumpersWorking [i] == null) {
 				Vector3 newPos = new Vector3 (ownerObj.transform.position.x, ownerObj.transform.position.y + i * 0.05f,
 					                 ownerObj.transform.position.z - i * 0.001f);
-				bumpersWorking [i] = GameObject.Instantiate (roadBumperCopy, newPos, Quaternion.identity) as RoadBumper;
+				bumpersWorking [i] = GameObject.Instantiate (roadBumperCopy, newPos, Quaternion.identity);
 				bumpersWorking [i].transform.eulerAngles = new Vector3 (0, 0, 0);
 			}
 			bumpersWorking [i].transform.parent = ownerObj.transform;

@@ -149,7 +149,7 @@ public class SingleEndMenu : MenuBase
 		for (int i = 1; i < this.winnerNames.Length; i++)
 		{
 			position.y -= 2f;
-			this.winnerNames[i] = (UnityEngine.Object.Instantiate(this.textNameWinner, position, Quaternion.identity) as GameObject);
+			this.winnerNames[i] = UnityEngine.Object.Instantiate(this.textNameWinner, position, Quaternion.identity);
 			this.winnerNames[i].transform.parent = this.textNameWinner.transform.parent;
 		}
 		this.winnerNames[0] = this.textNameWinner;
@@ -157,7 +157,7 @@ public class SingleEndMenu : MenuBase
 		for (int j = 1; j < this.horseNames.Length; j++)
 		{
 			position.y -= 2f;
-			this.horseNames[j] = (UnityEngine.Object.Instantiate(this.textNameHorse, position, Quaternion.identity) as GameObject);
+			this.horseNames[j] = UnityEngine.Object.Instantiate(this.textNameHorse, position, Quaternion.identity);
 			this.horseNames[j].transform.parent = this.textNameHorse.transform.parent;
 		}
 		this.horseNames[0] = this.textNameHorse;
@@ -165,7 +165,7 @@ public class SingleEndMenu : MenuBase
 		for (int k = 1; k < this.placeTexts.Length; k++)
 		{
 			position.y -= 2f;
-			this.placeTexts[k] = (UnityEngine.Object.Instantiate(this.textPlaceWinner, position, Quaternion.identity) as GameObject);
+			this.placeTexts[k] = UnityEngine.Object.Instantiate(this.textPlaceWinner, position, Quaternion.identity);
 			this.placeTexts[k].transform.parent = this.textPlaceWinner.transform.parent;
 		}
 		this.placeTexts[0] = this.textPlaceWinner;
@@ -173,9 +173,9 @@ public class SingleEndMenu : MenuBase
 		for (int l = 1; l < this.silkBacks.Length; l++)
 		{
 			position.y -= 2f;
-			this.silkBacks[l] = (UnityEngine.Object.Instantiate(this.silkBackCopy, position, Quaternion.identity) as GameObject);
+			this.silkBacks[l] = UnityEngine.Object.Instantiate(this.silkBackCopy, position, Quaternion.identity);
 			this.silkBacks[l].transform.parent = this.silkBackCopy.transform.parent;
-			this.silkFronts[l] = (UnityEngine.Object.Instantiate(this.silkFrontCopy, position, Quaternion.identity) as GameObject);
+			this.silkFronts[l] = UnityEngine.Object.Instantiate(this.silkFrontCopy, position, Quaternion.identity);
 			this.silkFronts[l].transform.parent = this.silkFrontCopy.transform.parent;
 		}
 		this.silkBacks[0] = this.silkBackCopy;
@@ -184,7 +184,7 @@ public class SingleEndMenu : MenuBase
 		for (int m = 1; m < this.raceDists.Length; m++)
 		{
 			position.y -= 2f;
-			this.raceDists[m] = (UnityEngine.Object.Instantiate(this.raceDistCopy, position, Quaternion.identity) as RaceDistText);
+			this.raceDists[m] = UnityEngine.Object.Instantiate(this.raceDistCopy, position, Quaternion.identity);
 			this.raceDists[m].transform.parent = this.raceDistCopy.transform.parent;
 		}
 		this.raceDists[0] = this.raceDistCopy;
@@ -458,7 +458,7 @@ public class SingleEndMenu : MenuBase
 			this.silkFronts[silkIndex] = null;
 		}
 		// The -0.01 z offset places the front just ahead of the back so it draws on top.
-		this.silkFronts[silkIndex] = (UnityEngine.Object.Instantiate(PickerMenu.GetSilkFrontObject(playerNum), this.silkBacks[silkIndex].transform.position + new Vector3(0f, 0f, -0.01f), Quaternion.identity) as GameObject);
+		this.silkFronts[silkIndex] = UnityEngine.Object.Instantiate(PickerMenu.GetSilkFrontObject(playerNum), this.silkBacks[silkIndex].transform.position + new Vector3(0f, 0f, -0.01f), Quaternion.identity);
 		this.silkFronts[silkIndex].gameObject.GetComponent<Renderer>().material.color = PickerMenu.GetSilkFrontColor(playerNum);
 		this.silkFronts[silkIndex].transform.localScale = this.silkBacks[silkIndex].transform.localScale;
 		this.silkFronts[silkIndex].gameObject.SetActive(true);

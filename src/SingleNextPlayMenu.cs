@@ -95,7 +95,7 @@ public class SingleNextPlayMenu : MenuBase
 		for ( int i = 1; i < raceDists.Length; ++i )
 		{
 			tempPos.y -= 2f;
-			raceDists[i] = Instantiate( raceDistCopy, tempPos, Quaternion.identity ) as RaceDistText;
+			raceDists[i] = Instantiate( raceDistCopy, tempPos, Quaternion.identity );
 			raceDists[i].transform.parent = raceDistCopy.transform.parent;
 		}
 		
@@ -290,7 +290,7 @@ public class SingleNextPlayMenu : MenuBase
 		silkFronts[silkIndex] = 
 			Instantiate( PickerMenu.GetSilkFrontObject( playerNum ),  
 			            silkBacks[silkIndex].transform.position + new Vector3( 0f, 0f, -0.01f),
-			            Quaternion.identity ) as GameObject;
+			            Quaternion.identity );
 		silkFronts[silkIndex].gameObject.GetComponent<Renderer>().material.color = PickerMenu.GetSilkFrontColor( playerNum );
 		
 		silkFronts[silkIndex].transform.localScale = silkBacks[silkIndex].transform.localScale;

@@ -26,7 +26,7 @@ public class SpotlightHitObj : SpawnObjBase {
 		startingPos = startPos;
 		
 		if(spotlightTop == null){
-			spotlightTop = (GameObject)Instantiate(spotlightTopCopy, spotlightTopCopy.transform.position, Quaternion.identity);
+			spotlightTop = Instantiate(spotlightTopCopy, spotlightTopCopy.transform.position, Quaternion.identity);
 			spotlightTop.transform.parent = transform.parent;
 		}
 		spotlightTop.gameObject.SetActive(true);

@@ -24,7 +24,7 @@ public class ThrowRose : MonoBehaviour {
 			roses = new ThrowRose[20];
 			for(int i=0; i<roses.Length; i++){
 				//this is object pool initialization
-				roses[i] = (ThrowRose)Instantiate(this, transform.position, Quaternion.identity);
+				roses[i] = Instantiate(this, transform.position, Quaternion.identity);
 				roses[i].transform.parent = transform.parent;
 				roses[i].gameObject.SetActive(false);
 			}

@@ -65,7 +65,7 @@ public class WinsCounter : MonoBehaviour {
 				ResetRoses();
 				while (roseCount < newCount) {
 					if (roseCount < roseList.Length) {
-						roseList[roseCount] = Instantiate(roseObjCopy, transform.position, Quaternion.identity) as GameObject;
+						roseList[roseCount] = Instantiate(roseObjCopy, transform.position, Quaternion.identity);
 						roseList[roseCount].SetActive(true);
 						roseList[roseCount].transform.parent = gameObject.transform;
 						// Each rose is offset 0.8 units to the right of the one before it in local
@@ -91,7 +91,7 @@ public class WinsCounter : MonoBehaviour {
 			return;
 		}
 		if (roseCount < roseList.Length) {
-			roseList[roseCount] = Instantiate(roseObjCopy, transform.position, Quaternion.identity) as GameObject;
+			roseList[roseCount] = Instantiate(roseObjCopy, transform.position, Quaternion.identity);
 			roseList[roseCount].transform.localPosition = this.transform.position + new Vector3(roseMoveWidth*roseCount, 0f, 0f);
 			roseList[roseCount].transform.parent = gameObject.transform;
 			roseList[roseCount].SetActive(true);
