@@ -267,7 +267,7 @@ public class FinishLineCreeper : MonoBehaviour
                         int chunkCount = 20;
                         // Twenty chunks spaced 1.3 apart across 26 units, starting 13 left of the
                         // frozen art.
-                        float xMove = (chunkWidth * 2f) / (float)chunkCount;
+                        float xMove = (chunkWidth * 2f) / chunkCount;
                         for (int iter = 0; iter < chunkCount; iter ++)
                         {
                             Vector3 newDir = new Vector3(UnityEngine.Random.Range(-offsetX, offsetX), UnityEngine.Random.Range(-offsetX, offsetX), 0f);

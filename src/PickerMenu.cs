@@ -296,19 +296,19 @@ public class PickerMenu : MenuBase
             int counter2 = 0;
             // Players 0 and 2 get the wide silk layout. Their silk groups are pushed by opposite
             // offsets, because player 2 is turned 180 degrees.
-            silkSelectMenuList[(int)counter2].silkGroupObj.transform.position += extraOffset;
-            silkSelectMenuList[(int)counter2].SetWide();
+            silkSelectMenuList[counter2].silkGroupObj.transform.position += extraOffset;
+            silkSelectMenuList[counter2].SetWide();
             counter2 += 2;
-            silkSelectMenuList[(int)counter2].silkGroupObj.transform.position -= new Vector3(extraOffset.x, extraOffset.y, 0);
-            silkSelectMenuList[(int)counter2].SetWide();
+            silkSelectMenuList[counter2].silkGroupObj.transform.position -= new Vector3(extraOffset.x, extraOffset.y, 0);
+            silkSelectMenuList[counter2].SetWide();
 
             Vector3 extraOffset2 = new Vector3(-1.5f, 0, 0);
             int counter3 = 1;
             // The name pickers of players 1 and 3 are nudged by opposite X offsets, matching their
             // opposite rotations.
-            nameSelectMenuList[(int)counter3].transform.position += extraOffset2;
+            nameSelectMenuList[counter3].transform.position += extraOffset2;
             counter3 += 2;
-            nameSelectMenuList[(int)counter3].transform.position -= extraOffset2;
+            nameSelectMenuList[counter3].transform.position -= extraOffset2;
         }
 
     }

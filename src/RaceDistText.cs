@@ -31,7 +31,7 @@ public class RaceDistText : MonoBehaviour
     public void PrepDistForDraw(float drawCountFloat)
     {        
         int drawCount1 = (int)drawCountFloat;
-        float drawCountFloat2 = (float)drawCount1;
+        float drawCountFloat2 = drawCount1;
 
         int drawCount2 = (int)(100 * (drawCountFloat - drawCountFloat2));
 
