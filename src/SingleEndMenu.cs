@@ -191,35 +191,35 @@ public class SingleEndMenu : MenuBase
 		// Place labels exist for 8 places at most. Any higher index gets an empty label.
 		for (int n = 0; n < this.placeTexts.Length; n++)
 		{
-			string text = string.Empty;
+			string placeLabel = string.Empty;
 			switch (n)
 			{
 			case 0:
-				text = "1st ";
+				placeLabel = "1st ";
 				break;
 			case 1:
-				text = "2nd ";
+				placeLabel = "2nd ";
 				break;
 			case 2:
-				text = "3rd ";
+				placeLabel = "3rd ";
 				break;
 			case 3:
-				text = "4th ";
+				placeLabel = "4th ";
 				break;
 			case 4:
-				text = "5th ";
+				placeLabel = "5th ";
 				break;
 			case 5:
-				text = "6th ";
+				placeLabel = "6th ";
 				break;
 			case 6:
-				text = "7th ";
+				placeLabel = "7th ";
 				break;
 			case 7:
-				text = "8th ";
+				placeLabel = "8th ";
 				break;
 			}
-			this.placeTexts[n].gameObject.GetComponent<TextMesh>().text = text;
+			this.placeTexts[n].gameObject.GetComponent<TextMesh>().text = placeLabel;
 		}
 		this.playButton.parentMenu = this;
 	}
@@ -485,7 +485,7 @@ public class SingleEndMenu : MenuBase
 
 	private void Update()
 	{
-		float num = this.currentStateTime;
+		float stateTimeBefore = this.currentStateTime;
 		this.currentStateTime += Time.deltaTime;
 		switch (this.currentState)
 		{
@@ -510,10 +510,10 @@ public class SingleEndMenu : MenuBase
 		case MenuBase.STATE.ACTIVE_PRIZE:
 		{
 			base.transform.position = new Vector3(GameController.staticGC.camera2D.transform.position.x, GameController.staticGC.camera2D.transform.position.y, this.posOffset.z);
-			float num2 = 1.5f;
+			float flightTime = 1.5f;
 			// t runs from 0 to 1 over 1.5 seconds, so at 0.75 s the rose is halfway from the video
 			// button to the gold bank sprite. Past 1.5 s the branch below hides it.
-			float t = this.currentStateTime / num2;
+			float t = this.currentStateTime / flightTime;
 			this.prizeGoldRose.gameObject.transform.position = Vector3.Lerp(this.videoButton.transform.position, this.bankGoldRoseSprite.transform.position, t);
 			this.prizeGoldRose.gameObject.transform.position = new Vector3(this.prizeGoldRose.transform.position.x, this.prizeGoldRose.transform.position.y, base.transform.position.z - 1.5f);
 			// Each frame the angle moves 1% of the way toward 1000 degrees, so the spin starts
@@ -521,7 +521,7 @@ public class SingleEndMenu : MenuBase
 			this.prizeGoldRoseShine.transform.eulerAngles = new Vector3(0f, 0f, Mathf.Lerp(this.prizeGoldRoseShine.transform.eulerAngles.z, 1000f, 0.01f));
 			// Leaving ACTIVE_PRIZE here makes this branch run once, so the gold roses are added to
 			// the bank only once per prize.
-			if (this.currentStateTime > num2)
+			if (this.currentStateTime > flightTime)
 			{
 				this.prizeGoldRose.gameObject.SetActive(false);
 				this.SetState(MenuBase.STATE.TURN_OFF);
@@ -550,14 +550,14 @@ public class SingleEndMenu : MenuBase
 			}
 			base.transform.position = new Vector3(GameController.staticGC.camera2D.transform.position.x, GameController.staticGC.camera2D.transform.position.y, this.posOffset.z);
 			{
-				float num3 = 1.5f;
-				float t2 = this.currentStateTime / num3;
+				float flightTime = 1.5f;
+				float t2 = this.currentStateTime / flightTime;
 				this.prizeRedRose.gameObject.transform.position = Vector3.Lerp(this.freeGiftButton.transform.position, this.bankRedRoseSprite.transform.position, t2);
 				this.prizeRedRose.gameObject.transform.position = new Vector3(this.prizeRedRose.transform.position.x, this.prizeRedRose.transform.position.y, base.transform.position.z - 1.5f);
 				this.prizeRedRoseShine.transform.eulerAngles = new Vector3(0f, 0f, Mathf.Lerp(this.prizeRedRoseShine.transform.eulerAngles.z, 1000f, 0.01f));
 				// On arrival the fixed redRoseGiftAmount of 300 is added and the gift wait time
 				// restarts. The state change keeps this from repeating.
-				if (this.currentStateTime > num3)
+				if (this.currentStateTime > flightTime)
 				{
 					this.prizeRedRose.gameObject.SetActive(false);
 					this.SetState(MenuBase.STATE.TURN_OFF);
@@ -569,10 +569,10 @@ public class SingleEndMenu : MenuBase
 			}
 			break;
 		case MenuBase.STATE.ACTIVE:
-			// num holds the time from before this frame's increment. The test is true only on the
-			// frame that crosses 0.4 s, so the button group and spin-wheel checks run once per
-			// entry into ACTIVE.
-			if (num < this.buttonOnTime && this.currentStateTime >= this.buttonOnTime)
+			// stateTimeBefore holds the time from before this frame's increment. The test is true
+			// only on the frame that crosses 0.4 s, so the button group and spin-wheel checks run
+			// once per entry into ACTIVE.
+			if (stateTimeBefore < this.buttonOnTime && this.currentStateTime >= this.buttonOnTime)
 			{
 				this.buttonGroup.gameObject.SetActive(true);
 				if (GameController.DebugLog)
@@ -609,7 +609,7 @@ public class SingleEndMenu : MenuBase
 			if (!this.nextAfterStripeButton.gameObject.activeSelf && this.stripeTimer > this.stripeShowTime)
 			{
 				this.stripeTimer = 0f;
-				bool flag = false;
+				bool stripeShown = false;
 				for (int i = 0; i < this.stripedButtonsActive.Length; i++)
 				{
 					// This reveals the first filled slot that is still hidden. Empty slots are
@@ -636,14 +636,14 @@ public class SingleEndMenu : MenuBase
 						{
 							this.freeGiftButton.TurnOn();
 						}
-						flag = true;
+						stripeShown = true;
 						GameController.staticGC.PlayRandomAudioClip(GameController.staticGC.audioHorseClop);
 						break;
 					}
 				}
 				// No hidden stripe is left, so the next button appears after one more 0.75 s
 				// interval. If both slots were empty, that happens at the first interval.
-				if (!flag)
+				if (!stripeShown)
 				{
 					GameController.staticGC.PlayRandomAudioClip(GameController.staticGC.audioHorseClop);
 					this.nextAfterStripeButton.gameObject.SetActive(true);
