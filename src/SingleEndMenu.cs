@@ -129,7 +129,7 @@ public class SingleEndMenu : MenuBase
 
 	private float redRoseTimeMax = 0.1f;
 
-	private Vector3 posOffset = default(Vector3);
+	private Vector3 posOffset = new Vector3();
 
 	private static int stripedLength = 2;
 
@@ -191,7 +191,7 @@ public class SingleEndMenu : MenuBase
 		// Place labels exist for 8 places at most. Any higher index gets an empty label.
 		for (int n = 0; n < this.placeTexts.Length; n++)
 		{
-			string placeLabel = string.Empty;
+			string placeLabel = "";
 			switch (n)
 			{
 			case 0:
@@ -437,8 +437,8 @@ public class SingleEndMenu : MenuBase
 
 	private void UpdateBankText()
 	{
-		this.redRoseCollectedTextMesh.text = string.Empty + GameController.staticGC.GetRedRoseCountTotal();
-		this.goldRoseCollectedTextMesh.text = string.Empty + GameController.staticGC.GetGoldRoseCountTotal();
+		this.redRoseCollectedTextMesh.text = "" + GameController.staticGC.GetRedRoseCountTotal();
+		this.goldRoseCollectedTextMesh.text = "" + GameController.staticGC.GetGoldRoseCountTotal();
 		if (GameController.DebugLog)
 		{
 			Debug.Log(base.name + " update bank text, red " + GameController.staticGC.GetRedRoseCountTotal());
@@ -577,16 +577,7 @@ public class SingleEndMenu : MenuBase
 				this.buttonGroup.gameObject.SetActive(true);
 				if (GameController.DebugLog)
 				{
-					Debug.Log(string.Concat(new object[]
-					{
-						base.name,
-						" spincost ",
-						this.spinWheelObj.spinCostRoses,
-						" roses ",
-						GameController.staticGC.GetRedRoseCountTotal(),
-						" free spin ",
-						this.spinWheelObj.HasFreeSpin()
-					}));
+					Debug.Log(base.name + " spincost " + this.spinWheelObj.spinCostRoses + " roses " + GameController.staticGC.GetRedRoseCountTotal() + " free spin " + this.spinWheelObj.HasFreeSpin());
 				}
 				// The spin wheel button shows only when the red roses cover a spin or a free spin
 				// is available.

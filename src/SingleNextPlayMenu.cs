@@ -271,8 +271,8 @@ public class SingleNextPlayMenu : MenuBase
 	
 	void UpdateBankText()
 	{
-		redRoseCollectedTextMesh.text = string.Empty + GameController.staticGC.GetRedRoseCountTotal();
-		goldRoseCollectedTextMesh.text = string.Empty + GameController.staticGC.GetGoldRoseCountTotal();
+		redRoseCollectedTextMesh.text = "" + GameController.staticGC.GetRedRoseCountTotal();
+		goldRoseCollectedTextMesh.text = "" + GameController.staticGC.GetGoldRoseCountTotal();
 		if (GameController.DebugLog)
 		Debug.Log(name + " update bank text, red " + GameController.staticGC.GetRedRoseCountTotal());
 	}
