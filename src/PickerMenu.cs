@@ -523,17 +523,17 @@ public class PickerMenu : MenuBase
             // pick. The four players are then spaced a quarter of the list apart, wrapping past
             // the end. For example, with 400 names the spread is 99, and a start of 350 gives 350,
             // 449-400=49, 148 and 247.
-            int num = Random.Range(0, horseNames.Length - 1);
+            int nameIndex = Random.Range(0, horseNames.Length - 1);
             int spread = (horseNames.Length - 1) / 4;
             for (int i = 0; i < nameSelectMenuList.Length; i++)
             {
                 if (nameSelectMenuList[i] != null)
                 {
-                    nameSelectMenuList[i].StartName(num);
-                    num += spread;
-                    if (num >= horseNames.Length)
+                    nameSelectMenuList[i].StartName(nameIndex);
+                    nameIndex += spread;
+                    if (nameIndex >= horseNames.Length)
                     {
-                        num -= horseNames.Length;
+                        nameIndex -= horseNames.Length;
                     }
                 }
             }
@@ -546,16 +546,16 @@ public class PickerMenu : MenuBase
         {
             // The starting silk is drawn from 0 to 2, because the upper bound is the player count
             // minus one. Later players step up by one, wrapping to 0 at silkFrontCount.
-            int num = Random.Range(0, silkSelectMenuList.Length - 1); ;    
+            int silkIndex = Random.Range(0, silkSelectMenuList.Length - 1); ;    
             for (int i = 0; i < silkSelectMenuList.Length; i++)
             {
                 if (silkSelectMenuList[i] != null)
                 {
-                    silkSelectMenuList[i].StartSilk(num);
-                    num++;
-                    if (num >= SilkSelectMenu.silkFrontCount)
+                    silkSelectMenuList[i].StartSilk(silkIndex);
+                    silkIndex++;
+                    if (silkIndex >= SilkSelectMenu.silkFrontCount)
                     {
-                        num = 0;
+                        silkIndex = 0;
                     }
                 }
             }
