@@ -51,10 +51,10 @@ public class BoxingGloveActive : MonoBehaviour
 		if(other == null || other.gameObject == null || GameController.staticGC.RaceRunning() == false)
 			return;
 		
-		SpawnObjBase ownerObj = other.GetComponent<SpawnObjBase>();
-		if(ownerObj != null)
+		SpawnObjBase hitObj = other.GetComponent<SpawnObjBase>();
+		if(hitObj != null)
 		{
-			ownerObj.Explode();
+			hitObj.Explode();
 		}
 	}
 	

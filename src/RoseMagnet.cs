@@ -79,13 +79,13 @@ public class RoseMagnet : MonoBehaviour
 			case STATES.AIMING:
 				{
 					// Aim at rose
-					Vector2 left = new Vector2 (1, 0);
+					Vector2 rightDir = new Vector2 (1, 0);
 					Vector2 target = new Vector2 (targetRosePos.x -transform.position.x, targetRosePos.y-transform.position.y);
 					if (target != Vector2.zero) {
 						target.Normalize ();
 
 						// Signed, so a rose below points the art down.
-						artMagnet.transform.eulerAngles = new Vector3 (0, 0, target.y < 0 ? -Vector2.Angle (left, target) : Vector2.Angle (left, target));
+						artMagnet.transform.eulerAngles = new Vector3 (0, 0, target.y < 0 ? -Vector2.Angle (rightDir, target) : Vector2.Angle (rightDir, target));
 						Vector3 newPos = new Vector3 (magnetDist * target.x, magnetDist * target.y, 0);
 						artMagnet.transform.position = newPos + transform.position;
 					}

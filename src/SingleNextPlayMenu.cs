@@ -340,9 +340,9 @@ public class SingleNextPlayMenu : MenuBase
 			
 			// Normalised progress: 0 at the video button, 1 at the bank after 1.5 s; Lerp clamps
 			// beyond that.
-			float z = currentStateTime / ( prizeGoldRoseTIME );
+			float t = currentStateTime / ( prizeGoldRoseTIME );
 			
-			prizeGoldRose.gameObject.transform.position = Vector3.Lerp( videoButton.transform.position, bankGoldRoseSprite.transform.position, z );
+			prizeGoldRose.gameObject.transform.position = Vector3.Lerp( videoButton.transform.position, bankGoldRoseSprite.transform.position, t );
 			
 			prizeGoldRose.gameObject.transform.position = new Vector3( prizeGoldRose.transform.position.x, prizeGoldRose.transform.position.y, 
 			                                                           transform.position.z + prizeGoldRoseZ );

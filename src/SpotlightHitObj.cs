@@ -81,10 +81,10 @@ public class SpotlightHitObj : SpawnObjBase {
 			if(GameController.staticGC.RaceRunning() == true){
 				//parametric spin
 				transform.position = new Vector3(moveRadius * Mathf.Cos(moveSpeed*currentStateTimer), 0.5f * moveRadius * Mathf.Sin(moveSpeed*currentStateTimer), 0) + startingPos;
-				Vector3 temp = spotlightTop.transform.position - transform.position;
+				Vector3 toTop = spotlightTop.transform.position - transform.position;
 				// Atan2 on the offset from the spotlight to the top piece gives the angle in
 				// degrees that rotates the top piece relative to the spotlight.
-				spotlightTop.transform.eulerAngles = new Vector3(0,0,Mathf.Rad2Deg * Mathf.Atan2(temp.y, temp.x));
+				spotlightTop.transform.eulerAngles = new Vector3(0,0,Mathf.Rad2Deg * Mathf.Atan2(toTop.y, toTop.x));
 			}
 		}
 	}
