@@ -109,7 +109,7 @@ public class BearClawObj : MonoBehaviour
 				}
 				
 				// Advances by the rider's scaled deltaTime, so the swing length follows that scale.
-				swingTime += ownerHorse.GetTimeScale();
+				swingTime += ownerHorse.GetScaledDeltaTime();
 				if(swingTime>=swingTimeMax)
 				{
 					// if an explosion lands - break barrels - play sound

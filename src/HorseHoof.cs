@@ -46,10 +46,10 @@ public class HorseHoof : MonoBehaviour
 	
 	void Update()
 	{
-		// Single player uses the player's time scale so planting follows the game speed.
+		// Single player uses the player's scaled delta time so planting follows the game speed.
 		if(GameController.staticGC.singlePlayer && (GameController.staticGC.GetCurrentPlayer() != null))
 		{
-			currentStateTime += GameController.staticGC.GetCurrentPlayer().GetTimeScale();
+			currentStateTime += GameController.staticGC.GetCurrentPlayer().GetScaledDeltaTime();
 		}
 		else
 		{

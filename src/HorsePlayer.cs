@@ -1044,7 +1044,7 @@ public class HorsePlayer : MonoBehaviour {
 
         if (src > 0) {
 
-            src -= GetTimeScale() * decelV;
+            src -= GetScaledDeltaTime() * decelV;
 
             if (src < 0) {
 
@@ -1053,7 +1053,7 @@ public class HorsePlayer : MonoBehaviour {
 
         } else if (src < 0) {
 
-            src += GetTimeScale() * decelV;
+            src += GetScaledDeltaTime() * decelV;
 
             if (src > 0) {
 
@@ -1467,7 +1467,7 @@ public class HorsePlayer : MonoBehaviour {
 
         if (tinyPowerLifetime > 0) {
 
-            tinyPowerLifetime -= GetTimeScale();
+            tinyPowerLifetime -= GetScaledDeltaTime();
 
             if (tinyPowerLifetime <= 0) {
                 transform.localScale = new Vector3(fullSizeScale, fullSizeScale, 1);
@@ -1531,7 +1531,7 @@ public class HorsePlayer : MonoBehaviour {
 
         if (gobblePowerLifetime > 0) {
 
-            powerSubTimer -= GetTimeScale();
+            powerSubTimer -= GetScaledDeltaTime();
 
             if (powerSubTimer <= 0) {
 
@@ -1540,7 +1540,7 @@ public class HorsePlayer : MonoBehaviour {
                 GobbleExplode(transform.position);
             }
 
-            gobblePowerLifetime -= GetTimeScale();
+            gobblePowerLifetime -= GetScaledDeltaTime();
         }
     }
 
@@ -1563,7 +1563,7 @@ public class HorsePlayer : MonoBehaviour {
                 transform.eulerAngles = new Vector3(0, 0, angleLower);
             }
 
-            powerSubTimer -= GetTimeScale();
+            powerSubTimer -= GetScaledDeltaTime();
             if (powerSubTimer <= 0) {
 
                 powerSubTimer = flyingSubTimeMax;
@@ -1630,7 +1630,7 @@ public class HorsePlayer : MonoBehaviour {
                 transform.eulerAngles = new Vector3(0, 0, angleRaise);
             }
 
-            flyingPowerLifetime -= GetTimeScale();
+            flyingPowerLifetime -= GetScaledDeltaTime();
 
             // On landing the collider becomes solid again. Anything within the boost radius is
             // cleared so the body does not land inside an obstacle.
@@ -1654,7 +1654,7 @@ public class HorsePlayer : MonoBehaviour {
 
         if (bootiesPowerLifetime > 0) {
 
-            bootiesPowerLifetime -= GetTimeScale();
+            bootiesPowerLifetime -= GetScaledDeltaTime();
 
             float angleLower = Mathf.Lerp(transform.eulerAngles.z, 90, 0.03f);
 
@@ -1674,7 +1674,7 @@ public class HorsePlayer : MonoBehaviour {
 
         if (giantPowerLifetime > 0) {
 
-            giantPowerLifetime -= GetTimeScale();
+            giantPowerLifetime -= GetScaledDeltaTime();
 
             if (giantPowerLifetime <= 0) {
                 transform.localScale = new Vector3(fullSizeScale, fullSizeScale, 1);
@@ -1685,7 +1685,7 @@ public class HorsePlayer : MonoBehaviour {
 
                 // powerSubTimer is shared by giant, claws, gobble, flying, laser and the snow
                 // storm. Each active user counts it down and refills it with its own period.
-                powerSubTimer -= GetTimeScale();
+                powerSubTimer -= GetScaledDeltaTime();
 
                 if (powerSubTimer <= 0) {
 
@@ -1716,7 +1716,7 @@ public class HorsePlayer : MonoBehaviour {
 
         if (SnowStorm.staticThis.gameObject.activeSelf) {
             
-            powerSubTimer -= GetTimeScale();
+            powerSubTimer -= GetScaledDeltaTime();
             
             if (powerSubTimer <= 0) {
                 
@@ -1735,11 +1735,11 @@ public class HorsePlayer : MonoBehaviour {
 
         if (clawsPowerLifetime > 0) {
 
-            clawsPowerLifetime -= GetTimeScale();
+            clawsPowerLifetime -= GetScaledDeltaTime();
 
             if (clawsPowerLifetime > 0) {
 
-                powerSubTimer -= GetTimeScale();
+                powerSubTimer -= GetScaledDeltaTime();
 
                 if (powerSubTimer <= 0) {
 
@@ -1776,7 +1776,7 @@ public class HorsePlayer : MonoBehaviour {
 
         if (slowPowerLifetime > 0) {
 
-            slowPowerLifetime -= GetTimeScale();
+            slowPowerLifetime -= GetScaledDeltaTime();
 
             if (slowPowerLifetime <= 0) {
 
@@ -1797,7 +1797,7 @@ public class HorsePlayer : MonoBehaviour {
     /// Time.timeScale is 0.5 and horseTimeScale is 3, so one real second adds up to 0.5 of
     /// deltaTime, and the horse's timers drop by 1.5 seconds.
     /// </summary>
-    public float GetTimeScale() {
+    public float GetScaledDeltaTime() {
 
         return Time.deltaTime * horseTimeScale;
     }
@@ -1810,7 +1810,7 @@ public class HorsePlayer : MonoBehaviour {
 
         if (boostActiveTime > 0) {
 
-            boostFxTimer += GetTimeScale();
+            boostFxTimer += GetScaledDeltaTime();
 
             if (boostFxTimer >= boostFxTimeMake) {
 
@@ -1829,12 +1829,12 @@ public class HorsePlayer : MonoBehaviour {
                 }
             }
 
-            boostActiveTime -= GetTimeScale();
+            boostActiveTime -= GetScaledDeltaTime();
 
             Vector2 forceToMake = new Vector2(0, boostPushMod);
             rigid2D.AddForce(forceToMake);
 
-            boostDirtMarkTimer -= GetTimeScale();
+            boostDirtMarkTimer -= GetScaledDeltaTime();
             if (boostDirtMarkTimer <= 0) {
                 boostDirtMarkTimer = boostDirtMarkTimeMax;
 
@@ -1876,7 +1876,7 @@ public class HorsePlayer : MonoBehaviour {
         UpdateRoseMult();
 
         if (stompPowerLifetime > 0) {
-            stompPowerLifetime -= GetTimeScale();
+            stompPowerLifetime -= GetScaledDeltaTime();
         }
 
         UpdateTiny();
@@ -1954,7 +1954,7 @@ public class HorsePlayer : MonoBehaviour {
 
             clopSoundTimer += Time.deltaTime;
 
-            currentStateTime += GetTimeScale();
+            currentStateTime += GetScaledDeltaTime();
 
             if (gameObject.activeSelf) {
 
@@ -1989,11 +1989,11 @@ public class HorsePlayer : MonoBehaviour {
                     // The dirt chunk speed is reset to 2 on each step and decays at 5 per second
                     // back down to 0.2. Quick taps throw dirt fast, slow taps throw it gently.
                     if (dirtChunkExplodeSpeedModLeft > dirtChunkExplodeSpeedTarget) {
-                        dirtChunkExplodeSpeedModLeft -= dirtChunkExplodeSpeedModReduce * GetTimeScale();
+                        dirtChunkExplodeSpeedModLeft -= dirtChunkExplodeSpeedModReduce * GetScaledDeltaTime();
                     }
 
                     if (dirtChunkExplodeSpeedModRight > dirtChunkExplodeSpeedTarget) {
-                        dirtChunkExplodeSpeedModRight -= dirtChunkExplodeSpeedModReduce * GetTimeScale();
+                        dirtChunkExplodeSpeedModRight -= dirtChunkExplodeSpeedModReduce * GetScaledDeltaTime();
                     }
 
                     // Tutorial arrows hide once the run passes 300 units. The two branches use
@@ -2032,10 +2032,10 @@ public class HorsePlayer : MonoBehaviour {
             }
 
             if (bumpTimer > 0.0f) {
-                bumpTimer -= GetTimeScale();
+                bumpTimer -= GetScaledDeltaTime();
             }
 
-            lastBumpTimer += GetTimeScale();
+            lastBumpTimer += GetScaledDeltaTime();
 
             // CPU runners push toward the current goal with a force of 30, at most once every 0.5
             // s while bumpTimer is clear.
@@ -2516,7 +2516,7 @@ public class HorsePlayer : MonoBehaviour {
             rigid2D.drag = linearDragGlue;
             rigid2D.angularDrag = angularDragGlue;
 
-            touchedGlueTimer -= GetTimeScale();
+            touchedGlueTimer -= GetScaledDeltaTime();
 
             if (touchedGlueTimer <= 0) {
                 ClearGlue();
@@ -2542,7 +2542,7 @@ public class HorsePlayer : MonoBehaviour {
             rigid2D.drag = linearDragIce;
             rigid2D.angularDrag = angularDragIce;
 
-            touchedIceTimer -= GetTimeScale();
+            touchedIceTimer -= GetScaledDeltaTime();
 
             if (touchedIceTimer <= 0) {
                 ClearIce();

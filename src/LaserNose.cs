@@ -89,9 +89,9 @@ public class LaserNose : MonoBehaviour
                 UpdateLaserPitch();
                 fxTime += Time.deltaTime;
 
-                // Counts down by the horse's time scale per frame, not by seconds, so duration
-                // follows the horse's speed scaling.
-                shootTime -= ownerHorse.GetTimeScale();
+                // Counts down by the horse's scaled delta time, so duration follows the horse's
+                // speed scaling.
+                shootTime -= ownerHorse.GetScaledDeltaTime();
 
                 // One shared sine drives every pulse so beams and glow throb in step.
                 float offScale = Mathf.Sin(20 * fxTime);

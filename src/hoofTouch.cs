@@ -116,10 +116,10 @@ public class hoofTouch : MonoBehaviour
 		switch(touchState)
 		{
 		case TOUCH_STATES.DOWN:
-			// In single player the hold timer advances by the player's time scale, not by seconds.
+			// In single player the hold timer advances by the player's scaled delta time.
 			if(GameController.staticGC.singlePlayer && (GameController.staticGC.GetCurrentPlayer() != null))
 			{
-				extraTouchTimer += GameController.staticGC.GetCurrentPlayer().GetTimeScale();
+				extraTouchTimer += GameController.staticGC.GetCurrentPlayer().GetScaledDeltaTime();
 			}
 			else
 			{
