@@ -448,7 +448,7 @@ public class RaceTrackSingle : RaceTrack
     void GetNewDistForItemWater(float newDist)
     {
         distLastItemWater = newDist;
-        float currentRatio = (float)GameController.upgradeAmounts[3] / UpgradeMeter.upgradeMax;
+        float currentRatio = (float)GameController.upgradeAmounts[(int)GameController.UPGRADE_POW.SPIN_DAMPING] / UpgradeMeter.upgradeMax;
         float waterItemDistMaxCurrent = Mathf.Lerp(waterItemDistMin_upgrade, waterItemDistMax_upgrade, currentRatio);
         distForItemWater = newDist + Random.Range(waterItemDistMin_upgrade, waterItemDistMaxCurrent);
         // Distance only adds to the extra gap up to 1000; beyond that the ratio is held at 1.
@@ -541,11 +541,11 @@ public class RaceTrackSingle : RaceTrack
 
         GetNewGoldRoseDist(gcRaceCount);
 
-        // Police can appear from 500 when TV ads are removed or upgrade 1 is above 6; otherwise
+        // Police can appear from 500 when TV ads are removed or the deflation upgrade is above 6; otherwise
         // they are held back until 1200.
         if (RoseShopMenu.removeTVAds)
             minPoliceDist = 500;
-        else if (GameController.upgradeAmounts[1] > 6)
+        else if (GameController.upgradeAmounts[(int)GameController.UPGRADE_POW.DEFLATION] > 6)
             minPoliceDist = 500;
         else
             minPoliceDist = 1200;
