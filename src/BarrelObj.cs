@@ -74,9 +74,9 @@ public class BarrelObj : SpawnObjBase
 		{
 
 			Vector3 dir =  new Vector3(UnityEngine.Random.Range(-dim,dim),UnityEngine.Random.Range(-dim,dim),0f);
-			Vector3 vel = dir + this.transform.position;
+			Vector3 spawnPos = dir + this.transform.position;
 			FxSpawnHelp.staticThis.startDir = dir;
-			FxContainer.staticThis.barrelBreakList.Spawn(vel);
+			FxContainer.staticThis.barrelBreakList.Spawn(spawnPos);
 		}
 
 		// spawn a rose coming out the side
@@ -115,9 +115,9 @@ public class BarrelObj : SpawnObjBase
 		{
 			// set fx attributes
 			Vector3 dir =  new Vector3(UnityEngine.Random.Range(-dim,dim),UnityEngine.Random.Range(-dim,dim),0f);
-			Vector3 vel = dir + this.transform.position;
+			Vector3 spawnPos = dir + this.transform.position;
 			FxSpawnHelp.staticThis.startDir = dir;
-			FxContainer.staticThis.explosionList.Spawn(vel);
+			FxContainer.staticThis.explosionList.Spawn(spawnPos);
 
 		}
 

@@ -52,7 +52,7 @@ public class VideoButtonBase : ButtonBase {
 		adCheckSubTimer = 0;
 		switch (videoState) {
 		case VIDEO_STATE.NONE :
-			textVideoMessage.text = string.Empty;
+			textVideoMessage.text = "";
 			textVideoMessage.gameObject.SetActive(false);
 			extraArtObj.gameObject.SetActive(true);
 			break;

@@ -118,7 +118,7 @@ public class WinnersMenu : MenuBase {
 	private void SetPlaceTexts() {
 		for (int o = 0; o < placeTexts.Length; o++) {
 			placeTexts[o].gameObject.SetActive(true);
-			string placeStr = string.Empty;
+			string placeStr = "";
 			switch (o) {
 			case 0 : 
 				placeStr = "1st ";
