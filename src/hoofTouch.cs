@@ -78,9 +78,9 @@ public class hoofTouch : MonoBehaviour
 		SetState(STATES.ACTIVE);
 		
 		// Normal HUD uses white hooves; the dark HUD dims them to 0.4 grey, keeping alpha.
-		bool isHalloweenOrChristmas = true;
-		isHalloweenOrChristmas = !GameController.staticGC.NeedsDarkHud();
-		if(isHalloweenOrChristmas)
+		bool normalHud = true;
+		normalHud = !GameController.staticGC.NeedsDarkHud();
+		if(normalHud)
 		{
 			float hoofColorAmount = 1.0f;
 			Material mat = hoofSprite.GetComponent<Renderer>().material;
