@@ -96,11 +96,11 @@ public class PowerupHudMenu : MenuBase
             pbuttonArray[i].SetPowerupIndex(i);
             pbuttonArray[i].SetAvailable(false);
         }
-        pbuttonArray[((int)ButtonBase.BUTTONS.POWERUP_MULTI - (int)ButtonBase.powerupStartEnum)].SetInUseTimeMax(HorsePlayer.smashPowerTime + 2);
+        pbuttonArray[multiSlot].SetInUseTimeMax(HorsePlayer.smashPowerTime + 2);
 
         //SPECIAL PROCESS
         int specLastUsed = (int)ButtonBase.BUTTONS.POWERUP_MULTI - (int)ButtonBase.powerupStartEnum;
-        PowerupButton target = pbuttonArray[(int)ButtonBase.BUTTONS.POWERUP_MULTI - (int)ButtonBase.powerupStartEnum];
+        PowerupButton target = pbuttonArray[multiSlot];
         for (int i = 0; i < pbuttonSpecialArray.Length; i++)
         {
             pbuttonSpecialArray[i].SetNameType(powerupSpecialNames[i], (ButtonBase.BUTTONS)(i + (int)ButtonBase.BUTTONS.POWERUP_SMASH));
@@ -123,7 +123,7 @@ public class PowerupHudMenu : MenuBase
 
         // Puts the breed's special button into the multi slot, so lookups by slot reach the
         // visible button.
-        pbuttonArray[((int)ButtonBase.BUTTONS.POWERUP_MULTI - (int)ButtonBase.powerupStartEnum)] = pbuttonSpecialArray[myBreed];
+        pbuttonArray[multiSlot] = pbuttonSpecialArray[myBreed];
        
     }
 
